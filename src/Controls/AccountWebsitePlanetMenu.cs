@@ -1,0 +1,38 @@
+using Android.Content;
+using Android.Util;
+using TemplateApp.Controls.Planets;
+
+namespace TemplateApp.Controls
+{
+	/// <summary>
+	/// Menu whose center button is an AccountWebsite planet; it sets no moon buttons, so the base
+	/// menu's moon array stays unset.
+	/// </summary>
+	class AccountWebsitePlanetMenu : PlanetMenu
+	{
+		public AccountWebsitePlanetMenu(Context context) :
+			base(context)
+		{
+			Initialize();
+		}
+
+		public AccountWebsitePlanetMenu(Context context, IAttributeSet attrs) :
+			base(context, attrs)
+		{
+			Initialize();
+		}
+
+		public AccountWebsitePlanetMenu(Context context, IAttributeSet attrs, int defStyle) :
+			base(context, attrs, defStyle)
+		{
+			Initialize();
+		}
+
+		void Initialize()
+		{
+			// Runs after the base constructor, so the center button exists before the first draw
+			// or touch.
+			centerButton = new AccountWebsite(Resources, this);
+		}
+	}
+}

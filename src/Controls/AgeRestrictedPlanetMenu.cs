@@ -1,0 +1,34 @@
+using Android.Content;
+using Android.Util;
+using TemplateApp.Controls.Planets;
+
+namespace TemplateApp.Controls
+{
+    /// <summary>
+    /// Circular menu whose center is the age-restricted section.
+    /// </summary>
+    class AgeRestrictedPlanetMenu : PlanetMenu
+    {
+        public AgeRestrictedPlanetMenu(Context context) : base(context)
+        {
+            // Each constructor calls Initialize, so the center button is set however the view is
+            // created.
+            Initialize();
+        }
+
+        public AgeRestrictedPlanetMenu(Context context, IAttributeSet attrs) : base(context, attrs)
+        {
+            Initialize();
+        }
+
+        public AgeRestrictedPlanetMenu(Context context, IAttributeSet attrs, int defStyle) : base(context, attrs, defStyle)
+        {
+            Initialize();
+        }
+
+        private void Initialize()
+        {
+            centerButton = new TemplateApp.Controls.Planets.AgeRestricted(Resources, this);
+        }        
+    }
+}

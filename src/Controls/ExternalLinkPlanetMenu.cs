@@ -1,0 +1,40 @@
+using Android.Content;
+using Android.Graphics;
+using Android.Util;
+using Android.Views;
+using TemplateApp.Controls.Planets;
+
+namespace TemplateApp.Controls
+{
+	/// <summary>
+	/// Menu whose center button is an ExternalLink planet; it sets no moon buttons, so the base
+	/// menu's moon array stays unset.
+	/// </summary>
+	class ExternalLinkPlanetMenu : PlanetMenu
+	{
+		public ExternalLinkPlanetMenu(Context context) :
+			base(context)
+        {
+			Initialize();
+        }
+
+		public ExternalLinkPlanetMenu(Context context, IAttributeSet attrs) :
+			base(context, attrs)
+        {
+			Initialize();
+        }
+
+		public ExternalLinkPlanetMenu(Context context, IAttributeSet attrs, int defStyle) :
+			base(context, attrs, defStyle)
+        {
+			Initialize();
+        }
+
+		void Initialize()
+        {
+			// Runs after the base constructor, so the center button exists before the first draw
+			// or touch.
+			centerButton = new ExternalLink(Resources, this);
+        }
+	}
+}
