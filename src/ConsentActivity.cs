@@ -13,7 +13,6 @@ using Android.Widget;
 using TemplateApp.Utilities;
 using TemplateApp.SqliteRepositories;
 using TemplateApp.Models;
-using AWLineGraph;
 using Android.Text.Method;
 using Android.Content.PM;
 using Android.Graphics;

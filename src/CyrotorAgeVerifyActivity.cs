@@ -13,7 +13,6 @@ using Android.Net;
 using Android.Content;
 using System.Text.RegularExpressions;
 using System.Text;
-using TemplateApp.BroadcastReceivers;
 using TemplateApp.SqliteRepositories;
 
 namespace TemplateApp

@@ -320,7 +320,7 @@ namespace TemplateApp
         {
             public Promotion promotion { get; set; }
 
-            public Activity context { get; set; }
+            public Android.App.Activity context { get; set; }
 
             protected Android.App.Dialog detailsDialog;
 

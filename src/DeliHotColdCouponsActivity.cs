@@ -396,7 +396,7 @@ namespace TemplateApp
         public abstract class DeliPromotionManager
         {
             public Promotion promotion { get; set; }        //this is the promotion
-            public Activity context { get; set; }       //this is the activity we pass around so we can call LayoutInflate among other things
+            public Android.App.Activity context { get; set; }       //this is the activity we pass around so we can call LayoutInflate among other things
             protected View detailsLayout { get; set; }  //this is the main layout of the dialog
             protected Dialog detailsDialog;             //this is the main dialog for the selected promotion
 

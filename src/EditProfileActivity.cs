@@ -119,7 +119,7 @@ namespace TemplateApp
                     String rizurSuccess = null;
                     try
                     {
-                        rizurSuccess = SharedClient.UpdateCardMemberUserRizurBunker(updatedUser).GetAwaiter().GetResult();
+                        rizurSuccess = SharedClient.UpdateCardMemberUserZenvolorBunker(updatedUser).GetAwaiter().GetResult();
                     }
                     catch
                     {

@@ -3,8 +3,6 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 
-using Plugin.Permissions;
-
 using Android;
 using Android.App;
 using Android.Content;

@@ -7,12 +7,10 @@ using Android.OS;
 using Android.Text;
 using Android.Views;
 using Android.Widget;
-using Helpers;
 using Android.Util;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Threading.Tasks;
-using Org.Json;
 using Newtonsoft.Json;
 using System.Collections.Generic;
 using System.Linq;
@@ -28,7 +26,6 @@ using Color = Android.Graphics.Color;
 using Android.Opengl;
 using Java.IO;
 using SymeVel.ModelsQuiz;
-using TemplateApp.Resources;
 using System.Runtime.CompilerServices;
 
 namespace TemplateApp
@@ -313,7 +310,7 @@ namespace TemplateApp
                       if (resultFirstQuiz != null)
                       {
                            requestId = resultFirstQuiz.request_id;
-                           foreach (Product product in resultFirstQuiz.integration_hub_results._5dv3b3g5Authquiz.Authentication.tps_vendor_raw_response.Products)
+                           foreach (SymeVel.ModelsQuiz.Product product in resultFirstQuiz.integration_hub_results._5dv3b3g5Authquiz.Authentication.tps_vendor_raw_response.Products)
                            {
                                 if (product.ProductType == "Velocity")
                                 {
@@ -419,7 +416,7 @@ namespace TemplateApp
                     if (resultFirstQuiz != null)
                     {
                         requestId = resultFirstQuiz.request_id;
-                        foreach (Product product in resultFirstQuiz.integration_hub_results._6x1vt4mkauthquiz.Authentication.tps_vendor_raw_response.Products)
+                        foreach (SymeVel.ModelsQuiz.Product product in resultFirstQuiz.integration_hub_results._6x1vt4mkauthquiz.Authentication.tps_vendor_raw_response.Products)
                         {
                             if (product.ProductType == "Velocity")
                             {
@@ -734,14 +731,14 @@ namespace TemplateApp
                               digitalDataReportingInfo.odaId = "0";
                          }
                          digitalDataReportingInfo.crmAccountId = TemplateApp.Utilities.StaticUtilities.StaticAccountIdString;
-                         digitalDataReportingInfo.GalsaTecLoyaltyId = "";
+                         digitalDataReportingInfo.PatronPointsLoyaltyId = "";
                          digitalDataReportingInfo.UserLoyaltyId = "";
                          if (TemplateApp.Utilities.StaticUtilities.UserSignedIn)
                          {
                               string userLoyaltyId = "";
                               if (TemplateApp.SqliteRepositories.DeviceSpecRepository.TryGetDeviceSpecValue("UserCardNumber", out userLoyaltyId))
                               {
-                                   digitalDataReportingInfo.GalsaTecLoyaltyId = TemplateApp.Utilities.StaticUtilities.Decrypt(userLoyaltyId);
+                                   digitalDataReportingInfo.PatronPointsLoyaltyId = TemplateApp.Utilities.StaticUtilities.Decrypt(userLoyaltyId);
                               }
                               //It should be phone number not email address
                               string customerPhone;

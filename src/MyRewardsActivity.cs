@@ -84,7 +84,7 @@ namespace TemplateApp
                 SetContentView(Resource.Layout.activity_my_rewards_qr_card);
 
                 // A divider of "0" hides the bucks line instead of dividing by zero.
-                if (LoadedData.WelraTroBucksDivider == "0")
+                if (LoadedData.OneStopBucksDivider == "0")
                 {
                     FindViewById<TextView>(Resource.Id.txt_syralia_bux).Visibility = ViewStates.Gone;
 
@@ -94,7 +94,7 @@ namespace TemplateApp
                     // This is integer division, so the result is truncated. For example, a balance
                     // of 1250 with a divider of "100" shows 12. Both values must parse as integers
                     // or Convert throws.
-                    var balance = Convert.ToInt32(DeviceSpecRepository.ReadDeviceSpecByKeyName("UserCardPointBalance").KeyValue) / Convert.ToInt32(LoadedData.WelraTroBucksDivider);
+                    var balance = Convert.ToInt32(DeviceSpecRepository.ReadDeviceSpecByKeyName("UserCardPointBalance").KeyValue) / Convert.ToInt32(LoadedData.OneStopBucksDivider);
                     FindViewById<TextView>(Resource.Id.txt_syralia_bux).Text = $"SYRALIA Bucks: {balance}";
                 }
 

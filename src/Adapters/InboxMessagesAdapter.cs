@@ -18,6 +18,11 @@ namespace TemplateApp.Adapters
     {
         private List<MessageEntryManager> messageManagers;
 
+        public InboxMessagesAdapter(List<MessageEntryManager> messageManagers)
+        {
+            this.messageManagers = messageManagers;
+        }
+
         ~InboxMessagesAdapter()
         {
             messageManagers = null;

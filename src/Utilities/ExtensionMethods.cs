@@ -4,7 +4,6 @@ using Android.Runtime;
 using Android.Util;
 using Android.Views;
 using Android.Widget;
-using Plugin.Permissions;
 using Square.Picasso;
 using System;
 using System.Collections.Generic;
@@ -32,7 +31,7 @@ namespace TemplateApp.Utilities
         {
             iv.SetImageResource(resourceId);
         }
-        public static void ApplyWebImage(this ImageView iv, string fileName, bool cache, int width = -1, int height = -1)
+        public static void ApplyWebImage(this ImageView iv, string fileName, bool cache = true, int width = -1, int height = -1)
         {
             string messageUri = SharedClient._imageUrl + "Images/" + fileName;
             iv.ApplyImageAsync(messageUri, cache, width, height);
@@ -42,7 +41,7 @@ namespace TemplateApp.Utilities
             string messageUri = SharedClient._imageUrl + "CRMDocuments/" + fileName;
             iv.ApplyImageAsync(messageUri, cache, width, height);
         }
-        public static void ApplyLoyaltyPromoImage(this ImageView iv, string fileName, bool cache, int width = -1, int height = -1)
+        public static void ApplyLoyaltyPromoImage(this ImageView iv, string fileName, bool cache = true, int width = -1, int height = -1)
         {
             string messageUri = SharedClient._imageUrl + "LoyaltyPromoImages/" + fileName;
             iv.ApplyImageAsync(messageUri, cache, width, height);

@@ -142,6 +142,15 @@ namespace TemplateApp.Utilities
         public static Color NotificationNumberColor { get; set; }
         public static string CarWashCardImage { get; set; }
         public static string AnnouncementTextScalar { get; set; }
+        /// <summary>
+        /// Drawable ids of the locations screen's tab images and of the images for a store
+        /// without a photo or brand logo.
+        /// </summary>
+        public static int ImageNearMeMapBodyTag { get; set; } = Resource.Drawable.nearme_map;
+        public static int ImageNearMeDetailsBodyTag { get; set; } = Resource.Drawable.nearme_details;
+        public static int ImageNearMeFavoritesBodyTag { get; set; } = Resource.Drawable.nearme_favorites;
+        public static int ImageNearMeLocationNoImageTag { get; set; } = Resource.Drawable.no_image_icon_6;
+        public static int ImageNearMeLocationBrandLogoTag { get; set; } = Resource.Drawable.nearme_brand_logo;
 
         /// <summary>
         /// Convenience Method to Tell if a Specified Moon has been

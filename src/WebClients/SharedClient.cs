@@ -10,6 +10,7 @@ using PatronPoints.Net;
 using TemplateApp.Models;
 using TemplateApp.Utilities;
 using Location = TemplateApp.Models.Location;
+using DeviceLoyaltyMember = TemplateApp.Models.DeviceLoyaltyMember;
 using TemplateApp.SqliteEntities;
 using System.Reflection;
 using TemplateApp.SqliteRepositories;
@@ -27,10 +28,10 @@ namespace TemplateApp.WebClients
     /// </summary>
     public static class SharedClient
     {
-		public static readonly string _baseUrl = "https://mobilewebapi.example/";
-        public static readonly string _imageUrl = "https://mobilewebapi.example/";
-        public static readonly string _secureWebApiUrl = "https://webapi.example/";
-        public static readonly string _prodSecureWebApiUrl = "https://webapi.example/";
+		public static readonly string _baseUrl = (Environment.GetEnvironmentVariable("TEMPLATEAPP_API_URL")?.TrimEnd('/') ?? "https://mobilewebapi.example") + "/";
+        public static readonly string _imageUrl = (Environment.GetEnvironmentVariable("TEMPLATEAPP_API_URL")?.TrimEnd('/') ?? "https://mobilewebapi.example") + "/";
+        public static readonly string _secureWebApiUrl = (Environment.GetEnvironmentVariable("TEMPLATEAPP_API_URL")?.TrimEnd('/') ?? "https://webapi.example") + "/";
+        public static readonly string _prodSecureWebApiUrl = (Environment.GetEnvironmentVariable("TEMPLATEAPP_API_URL")?.TrimEnd('/') ?? "https://webapi.example") + "/";
 
 		/// <summary>
 		/// One HttpClient is shared by every call here. It is passed by ref into

@@ -22,8 +22,8 @@ namespace TemplateApp.WebClients
         /// requests made through it.
         /// </summary>
         static HttpClient client = new HttpClient();
-        static readonly string _instantVerifyBaseUrl = "https://h-api.online-metrix.net/api/attribute-query";
-        static readonly string _instantIdQandABaseUrl = "https://h-api.online-metrix.net/authentication/v1/iidqa/";
+        static readonly string _instantVerifyBaseUrl = (Environment.GetEnvironmentVariable("TEMPLATEAPP_IDENTITY_URL")?.TrimEnd('/') ?? "https://h-api.online-metrix.net") + "/api/attribute-query";
+        static readonly string _instantIdQandABaseUrl = (Environment.GetEnvironmentVariable("TEMPLATEAPP_IDENTITY_URL")?.TrimEnd('/') ?? "https://h-api.online-metrix.net") + "/authentication/v1/iidqa/";
         static readonly string _prodOrgId = "YOUR_PROD_ORG_ID";
         static readonly string _prodApiKey = "YOUR_PROD_API_KEY";
         static readonly string _sandboxOrgId = "YOUR_SANDBOX_ORG_ID";

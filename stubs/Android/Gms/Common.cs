@@ -1,0 +1,49 @@
+// Stand-in for Google Play services base (Android.Gms.Common): the device has Play services.
+using Android.Content;
+
+namespace Android.Gms.Common
+{
+    /// <summary>
+    /// Play services status codes.
+    /// </summary>
+    public class ConnectionResult : Java.Lang.Object
+    {
+        public const int Success = 0;
+        public const int ServiceMissing = 1;
+        public const int ServiceVersionUpdateRequired = 2;
+        public const int ServiceDisabled = 3;
+        public const int ServiceInvalid = 9;
+    }
+
+    /// <summary>
+    /// Whether Play services can be used; on this device they always can.
+    /// </summary>
+    public class GoogleApiAvailability : Java.Lang.Object
+    {
+        public static GoogleApiAvailability Instance { get; } = new GoogleApiAvailability();
+
+        public virtual int IsGooglePlayServicesAvailable(Context context)
+        {
+            return ConnectionResult.Success;
+        }
+
+        public bool IsUserResolvableError(int errorCode)
+        {
+            return errorCode == ConnectionResult.ServiceMissing || errorCode == ConnectionResult.ServiceVersionUpdateRequired
+                || errorCode == ConnectionResult.ServiceDisabled || errorCode == ConnectionResult.ServiceInvalid;
+        }
+
+        public string GetErrorString(int errorCode)
+        {
+            switch (errorCode)
+            {
+                case ConnectionResult.Success: return "SUCCESS";
+                case ConnectionResult.ServiceMissing: return "SERVICE_MISSING";
+                case ConnectionResult.ServiceVersionUpdateRequired: return "SERVICE_VERSION_UPDATE_REQUIRED";
+                case ConnectionResult.ServiceDisabled: return "SERVICE_DISABLED";
+                case ConnectionResult.ServiceInvalid: return "SERVICE_INVALID";
+                default: return "UNKNOWN_ERROR_CODE(" + errorCode + ")";
+            }
+        }
+    }
+}

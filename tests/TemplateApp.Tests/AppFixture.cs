@@ -1,0 +1,49 @@
+using System;
+using System.IO;
+using Xunit;
+
+namespace TemplateApp.Tests
+{
+    /// <summary>
+    /// Shared by every test of the app: keeps the app's files in a fresh temporary folder (HOME,
+    /// which is the app's personal folder), starts the server replacement in this process on
+    /// 127.0.0.1 and points the app's settings at it. It must run before any app code, because
+    /// the repositories open their file and SharedClient reads its URLs once per process.
+    /// </summary>
+    public class AppFixture : IDisposable
+    {
+        public string DataFolder { get; }
+        public string BaseUrl { get; }
+
+        public AppFixture()
+        {
+            DataFolder = Path.Combine(Path.GetTempPath(), "templateapp-tests-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(DataFolder);
+            Environment.SetEnvironmentVariable("HOME", DataFolder);
+
+            BaseUrl = TemplateApp.Server.ServerHost.Start();
+            Environment.SetEnvironmentVariable("TEMPLATEAPP_API_URL", BaseUrl);
+            Environment.SetEnvironmentVariable("TEMPLATEAPP_IDENTITY_URL", BaseUrl);
+        }
+
+        public void Dispose()
+        {
+            try
+            {
+                Directory.Delete(DataFolder, true);
+            }
+            catch (IOException)
+            {
+            }
+        }
+    }
+
+    /// <summary>
+    /// The app keeps its state in statics, so every test class that runs app code joins this one
+    /// collection: they share the fixture and run one after another.
+    /// </summary>
+    [CollectionDefinition("App")]
+    public class AppCollection : ICollectionFixture<AppFixture>
+    {
+    }
+}
