@@ -17,6 +17,7 @@ namespace TemplateApp.Server
         public static void Main(string[] args)
         {
             WebApplication app = ServerHost.Build(args);
+            app.Lifetime.ApplicationStarted.Register(() => Console.WriteLine("[server] listening on " + string.Join(", ", app.Urls)));
             app.Run();
         }
     }
