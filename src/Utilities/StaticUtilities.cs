@@ -2,12 +2,22 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Android.App;
+using Android.Content;
+using Android.Gms.Common;
+using Android.Net;
+using Android.OS;
+using Android.Views;
+using Android.Widget;
 using PatronPoints.Net;
 using TemplateApp.Models;
 using TemplateApp.SqliteRepositories;
 using TemplateApp.WebClients;
 
+using ZXing;
+
+using Bitmap = Android.Graphics.Bitmap;
 using Color = Android.Graphics.Color;
+using Typeface = Android.Graphics.Typeface;
 
 namespace TemplateApp.Utilities
 {
@@ -254,6 +264,153 @@ namespace TemplateApp.Utilities
         {
             DeviceSpecRepository.TryGetDeviceSpecValue(key, out string value);
             return value ?? "";
+        }
+
+        #endregion
+
+        #region Screens
+
+        /// <summary>
+        /// Typefaces of the drawer items and of the moon titles.
+        /// </summary>
+        public static Typeface StaticFontAwesome => Typeface.Default;
+        public static Typeface TextFont => Typeface.DefaultBold;
+
+        /// <summary>
+        /// Sets up the home screen's header: its title and the menu button that opens the drawer.
+        /// </summary>
+        public static void SetUpHomeActivity(Activity activity, EventHandler hamburgerClicked)
+        {
+            TextView title = activity.FindViewById<TextView>(Resource.Id.header_title);
+            if (title != null)
+            {
+                title.Text = activity.Title;
+            }
+
+            View menuButton = activity.FindViewById(Resource.Id.ivBtnDrawerMenu);
+            if (menuButton != null)
+            {
+                menuButton.Click += hamburgerClicked;
+            }
+        }
+
+        /// <summary>
+        /// Sets up a sub-screen's header after its content view is set: the screen's title, the Up
+        /// button, and the refresh button, which shows only when the screen passes a refresh
+        /// handler. A layout without one of these views simply goes without it.
+        /// </summary>
+        public static void SetUpSubActivity(Activity activity, EventHandler navigateUp, EventHandler refresh = null)
+        {
+            InSubMenu = true;
+
+            TextView title = activity.FindViewById<TextView>(Resource.Id.header_title);
+            if (title != null)
+            {
+                title.Text = activity.Title;
+            }
+
+            View upButton = activity.FindViewById(Resource.Id.header_up_button);
+            if (upButton != null)
+            {
+                upButton.Click += navigateUp;
+            }
+
+            View refreshButton = activity.FindViewById(Resource.Id.header_refresh_button);
+            if (refreshButton != null)
+            {
+                refreshButton.Visibility = refresh != null ? ViewStates.Visible : ViewStates.Gone;
+                refreshButton.Click += refresh;
+            }
+        }
+
+        /// <summary>
+        /// Opens a sub-screen. Planets and moons pass their view's context, which might not be an
+        /// Activity, so the intent then gets NewTask.
+        /// </summary>
+        public static void LoadSubMenu(Context context, Type activityType)
+        {
+            InSubMenu = true;
+
+            using (Intent intent = new Intent(context, activityType))
+            {
+                if (!(context is Activity))
+                {
+                    intent.AddFlags(ActivityFlags.NewTask);
+                }
+                context.StartActivity(intent);
+            }
+        }
+
+        /// <summary>
+        /// True while the device has a connected network.
+        /// </summary>
+        public static bool CheckConnection(Context context)
+        {
+            ConnectivityManager connectivityManager = (ConnectivityManager)context.GetSystemService(Context.ConnectivityService);
+            NetworkInfo activeNetwork = connectivityManager.ActiveNetworkInfo;
+            return activeNetwork != null && activeNetwork.IsConnected;
+        }
+
+        /// <summary>
+        /// Renders the code as a Code 128 barcode into the image view. The caller owns the bitmap
+        /// and disposes it.
+        /// </summary>
+        public static void ApplyBarcodeToImageView(ref ImageView imageView, string code, out Bitmap bitmap)
+        {
+            BarcodeWriter barcodeWriter = new BarcodeWriter { Format = BarcodeFormat.CODE_128 };
+            bitmap = barcodeWriter.Write(code);
+            imageView.SetImageBitmap(bitmap);
+        }
+
+        /// <summary>
+        /// Exactly count colours, evenly spaced from GradientStartColor to GradientEndColor, both
+        /// included. One colour is the start colour; three give start, middle and end.
+        /// </summary>
+        public static List<Color> GenerateGradientList(int count)
+        {
+            Color start = LoadedData.GradientStartColor;
+            Color end = LoadedData.GradientEndColor;
+            List<Color> colors = new List<Color>();
+
+            for (int i = 0; i < count; i++)
+            {
+                float fraction = count > 1 ? (float)i / (count - 1) : 0f;
+                colors.Add(new Color(
+                    (int)Math.Round(start.R + (end.R - start.R) * fraction),
+                    (int)Math.Round(start.G + (end.G - start.G) * fraction),
+                    (int)Math.Round(start.B + (end.B - start.B) * fraction),
+                    (int)Math.Round(start.A + (end.A - start.A) * fraction)));
+            }
+
+            return colors;
+        }
+
+        public static bool LocationAccessPermissionGranted(Context context)
+        {
+            return context.CheckSelfPermission(Android.Manifest.Permission.AccessFineLocation) == Android.Content.PM.Permission.Granted;
+        }
+
+        public static bool IsPlayServicesAvailable(Context context)
+        {
+            return GoogleApiAvailability.Instance.IsGooglePlayServicesAvailable(context) == ConnectionResult.Success;
+        }
+
+        /// <summary>
+        /// Creates the channel that push notifications are shown in. Channels exist from Android
+        /// 8.0 on; creating one that exists changes nothing.
+        /// </summary>
+        public static void CreateNotificationChannel(Context context, string channelId)
+        {
+            if (Build.VERSION.SdkInt < BuildVersionCodes.O)
+            {
+                return;
+            }
+
+            using (NotificationChannel channel = new NotificationChannel(channelId, "Notifications", NotificationImportance.Default))
+            {
+                NotificationManager notificationManager = (NotificationManager)context.GetSystemService(Context.NotificationService);
+                notificationManager.CreateNotificationChannel(channel);
+            }
         }
 
         #endregion

@@ -18,7 +18,8 @@ namespace TemplateApp.Tests
         public AppFixture()
         {
             DataFolder = Path.Combine(Path.GetTempPath(), "templateapp-tests-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(DataFolder);
+            // The app's personal folder is HOME/Documents on Linux, and must exist to be used.
+            Directory.CreateDirectory(Path.Combine(DataFolder, "Documents"));
             Environment.SetEnvironmentVariable("HOME", DataFolder);
 
             BaseUrl = TemplateApp.Server.ServerHost.Start();
