@@ -23,22 +23,7 @@ namespace TemplateApp.Device
                     dataFolder = args[++i];
                 }
             }
-            dataFolder = dataFolder ?? Path.Combine(Path.GetTempPath(), "templateapp-device-" + Guid.NewGuid().ToString("N").Substring(0, 8));
-            Directory.CreateDirectory(dataFolder);
-            // The app keeps its SQLite file in Environment.SpecialFolder.Personal, which is $HOME.
-            Environment.SetEnvironmentVariable("HOME", Path.GetFullPath(dataFolder));
-
-            if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("TEMPLATEAPP_API_URL")))
-            {
-                string baseUrl = TemplateApp.Server.ServerHost.Start();
-                Environment.SetEnvironmentVariable("TEMPLATEAPP_API_URL", baseUrl);
-                if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("TEMPLATEAPP_IDENTITY_URL")))
-                {
-                    Environment.SetEnvironmentVariable("TEMPLATEAPP_IDENTITY_URL", baseUrl);
-                }
-            }
-            Console.WriteLine("device: data in " + dataFolder + ", server " + Environment.GetEnvironmentVariable("TEMPLATEAPP_API_URL"));
-
+            Console.WriteLine("device: data in " + Prepare(dataFolder) + ", server " + Environment.GetEnvironmentVariable("TEMPLATEAPP_API_URL"));
             DeviceHost.Start(typeof(TemplateApp.Resource).Assembly);
             Console.Write(DeviceHost.DescribeScreen());
 
@@ -66,6 +51,30 @@ namespace TemplateApp.Device
             }
             DeviceHost.Stop();
             return 0;
+        }
+
+        /// <summary>
+        /// Keeps the app's files in the given folder (else a new temporary one) and, unless
+        /// TEMPLATEAPP_API_URL is set, starts the server replacement and points the app at it.
+        /// Returns the data folder. Call it before any of the app's code runs.
+        /// </summary>
+        public static string Prepare(string dataFolder)
+        {
+            dataFolder = Path.GetFullPath(dataFolder ?? Path.Combine(Path.GetTempPath(), "templateapp-device-" + Guid.NewGuid().ToString("N").Substring(0, 8)));
+            // The app keeps its SQLite file in Environment.SpecialFolder.Personal, which is
+            // $HOME/Documents here and is used only when it exists.
+            Directory.CreateDirectory(Path.Combine(dataFolder, "Documents"));
+            Environment.SetEnvironmentVariable("HOME", dataFolder);
+            if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("TEMPLATEAPP_API_URL")))
+            {
+                string baseUrl = TemplateApp.Server.ServerHost.Start();
+                Environment.SetEnvironmentVariable("TEMPLATEAPP_API_URL", baseUrl);
+                if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("TEMPLATEAPP_IDENTITY_URL")))
+                {
+                    Environment.SetEnvironmentVariable("TEMPLATEAPP_IDENTITY_URL", baseUrl);
+                }
+            }
+            return dataFolder;
         }
 
         /// <summary>

@@ -17,14 +17,8 @@ namespace TemplateApp.Tests
 
         public AppFixture()
         {
-            DataFolder = Path.Combine(Path.GetTempPath(), "templateapp-tests-" + Guid.NewGuid().ToString("N"));
-            // The app's personal folder is HOME/Documents on Linux, and must exist to be used.
-            Directory.CreateDirectory(Path.Combine(DataFolder, "Documents"));
-            Environment.SetEnvironmentVariable("HOME", DataFolder);
-
-            BaseUrl = TemplateApp.Server.ServerHost.Start();
-            Environment.SetEnvironmentVariable("TEMPLATEAPP_API_URL", BaseUrl);
-            Environment.SetEnvironmentVariable("TEMPLATEAPP_IDENTITY_URL", BaseUrl);
+            DataFolder = TemplateApp.Device.Program.Prepare(null);
+            BaseUrl = Environment.GetEnvironmentVariable("TEMPLATEAPP_API_URL");
         }
 
         public void Dispose()

@@ -236,7 +236,10 @@ namespace Android.App
             return FrontActivity;
         }
 
-        /// <summary>Closes every activity and dialog (the app is swiped away) and forgets the records.</summary>
+        /// <summary>
+        /// Closes every activity and dialog (the app is swiped away), forgets the records and puts
+        /// the device settings back (network on, notifications and location allowed).
+        /// </summary>
         public static void Stop()
         {
             UiThread.Invoke(() =>
@@ -260,6 +263,9 @@ namespace Android.App
                 crashes.Clear();
                 describedToasts = describedIntents = describedCrashes = 0;
             }
+            SetNetwork(true);
+            NotificationsEnabled = true;
+            LocationPermissionGranted = true;
         }
 
         /// <summary>The longest Settle waits unless told otherwise.</summary>
@@ -879,6 +885,13 @@ namespace Android.App
                 case Android.Webkit.WebView web:
                     parts.Add("url " + web.Url);
                     break;
+                case Android.Gms.Maps.MapView map:
+                    parts.Add((map.Map?.Markers.Count ?? 0) + " markers");
+                    break;
+            }
+            if (view.BackgroundResourceId != 0 && (view is ImageView || view is Button))
+            {
+                parts.Add("background " + AppResources.NameOf(view.BackgroundResourceId));
             }
             if (!view.Enabled)
             {
