@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using Android.App;
 using Xunit;
 
 namespace TemplateApp.Tests
@@ -19,6 +20,22 @@ namespace TemplateApp.Tests
         {
             DataFolder = TemplateApp.Device.Program.Prepare(null);
             BaseUrl = Environment.GetEnvironmentVariable("TEMPLATEAPP_API_URL");
+        }
+
+        /// <summary>
+        /// Starts the app from its launcher the first time, as the device does; later, backs out
+        /// of dialogs and screens to its home screen, or starts it again if it was closed.
+        /// </summary>
+        public void Home()
+        {
+            for (int i = 0; i < 20 && DeviceHost.FrontActivity != null && !(DeviceHost.FrontActivity is MainActivity && DeviceHost.OpenDialog == null); i++)
+            {
+                DeviceHost.Back();
+            }
+            if (DeviceHost.FrontActivity == null)
+            {
+                DeviceHost.Start(typeof(TemplateApp.Resource).Assembly);
+            }
         }
 
         public void Dispose()
