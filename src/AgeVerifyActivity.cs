@@ -126,6 +126,22 @@ namespace TemplateApp
                         // goes to the identity quiz, and 3 means already verified. Each of 1 to 3
                         // clears the activities above it via ClearTop.
                         requestTalrizoEAIVCust.eaiv_status = Convert.ToInt32(talrizoEAIVTable.Rows[0]["eaiv_status"]);
+                        requestTalrizoEAIVCust.talrizo_eaiv_cust_id = Convert.ToInt32(talrizoEAIVTable.Rows[0]["talrizo_eaiv_cust_id"]);
+                        requestTalrizoEAIVCust.card_num = talrizoEAIVTable.Rows[0]["card_num"].ToString();
+                        requestTalrizoEAIVCust.lex_id = talrizoEAIVTable.Rows[0]["lex_id"].ToString();
+                        requestTalrizoEAIVCust.first_name = talrizoEAIVTable.Rows[0]["first_name"].ToString();
+                        requestTalrizoEAIVCust.last_name = talrizoEAIVTable.Rows[0]["last_name"].ToString();
+                        requestTalrizoEAIVCust.address = talrizoEAIVTable.Rows[0]["address"].ToString();
+                        requestTalrizoEAIVCust.city = talrizoEAIVTable.Rows[0]["city"].ToString();
+                        requestTalrizoEAIVCust.state = talrizoEAIVTable.Rows[0]["state"].ToString();
+                        requestTalrizoEAIVCust.zip = talrizoEAIVTable.Rows[0]["zip"].ToString();
+                        requestTalrizoEAIVCust.email = talrizoEAIVTable.Rows[0]["email_addr"].ToString();
+                        requestTalrizoEAIVCust.dob = Convert.ToDateTime(talrizoEAIVTable.Rows[0]["birth_date"]).ToString("yyyyMMdd");
+                        requestTalrizoEAIVCust.phone = talrizoEAIVTable.Rows[0]["phone"].ToString();
+                        requestTalrizoEAIVCust.tobaccoResponses = talrizoEAIVTable.Rows[0]["tobacco_responses"].ToString();
+                        // The found record is cached locally, as on submit, so consent and the
+                        // quiz read its ids and details.
+                        StaticUtilities.UpdateUserEAIVInformation(requestTalrizoEAIVCust);
                         switch (requestTalrizoEAIVCust.eaiv_status)
                         {
                             case 0:
@@ -884,6 +900,8 @@ namespace TemplateApp
         private void ShowSecondaryAddressOptionOnlyUIThread()
         {
             ResetSecondaryForm();
+            // The hidden spinner's choice decides the path on submit, so it follows the box shown.
+            FindViewById<Spinner>(Resource.Id.spinner).SetSelection(1);
             TextView tvSsn4First = FindViewById<TextView>(Resource.Id.tvSsn4First);
             tvSsn4First.Visibility = ViewStates.Visible;
             LinearLayout llAgeVerifyAddress1ManualEntryBox = FindViewById<LinearLayout>(Resource.Id.liAgeVerifyAddress1ManualEntryBox);
@@ -902,6 +920,7 @@ namespace TemplateApp
         private void ShowSsn4OptionOnlyUIThread()
         {
             ResetSecondaryForm();
+            FindViewById<Spinner>(Resource.Id.spinner).SetSelection(0);
             TextView tvSsn4LastOption = FindViewById<TextView>(Resource.Id.tvSsn4LastOption);
             tvSsn4LastOption.Visibility = ViewStates.Visible;
             LinearLayout llSsn4Box = FindViewById<LinearLayout>(Resource.Id.llSsn4Box);

@@ -48,11 +48,16 @@ namespace TemplateApp
         }
 
         /// <summary>
-        /// Each call adds the five loaders again and starts another loop, so calling it twice
-        /// doubles every refresh. Call it once per process.
+        /// Adds the five loaders and starts the loop once per process; a later call (home created
+        /// again) finds the loop running and does nothing.
         /// </summary>
         public static void Start()
         {
+            if (RefreshTask != null)
+            {
+                return;
+            }
+
             // Set events
             OnRefreshData += DataLoader.LoadPointsBalance;
             OnRefreshData += DataLoader.LoadConfigAttributes;

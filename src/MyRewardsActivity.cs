@@ -378,7 +378,7 @@ namespace TemplateApp
                 DeviceSpec userLoggedInDeviceSpec = DeviceSpecRepository.ReadDeviceSpecByKeyName("UserLoggedIn");
                 if (userLoggedInDeviceSpec != null && !string.IsNullOrEmpty(userLoggedInDeviceSpec.KeyValue) && userLoggedInDeviceSpec.KeyValue == "TRUE")
                 {
-                    var device_id = DeviceSpecRepository.ReadDeviceSpecByKeyName("DeviceId");
+                    var device_id = DeviceSpecRepository.ReadDeviceSpecByKeyName("device_id");
                     if (device_id != null) 
                     { 
                         var DeviceInfo = new DeviceUserInfoModel()                              

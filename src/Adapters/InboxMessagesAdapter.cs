@@ -42,7 +42,9 @@ namespace TemplateApp.Adapters
 
         public override RecyclerView.ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType)
         {
-            return new InboxMessageAdapterViewHolder(GenerateMessageListEntry(parent));
+            RecyclerView.ViewHolder holder = new InboxMessageAdapterViewHolder(GenerateMessageListEntry(parent));
+            holder.ItemView.Click += (sender, e) => messageManagers[holder.AdapterPosition].ShowDetailsDialog(sender, e);
+            return holder;
         }
 
         private View GenerateMessageListEntry(View parent)

@@ -37,6 +37,7 @@ namespace TemplateApp.SqliteRepositories
         /// <summary>
         /// Returns -1 for a duplicate instead of inserting, otherwise the result of Insert.
         /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
         public static int InsertMessage(Message message)
         {
             //before inserting the message, check to see if it is a duplicate (same non-zero notification ID, or same title, body, image and linked promo)

@@ -112,6 +112,7 @@ namespace Android.App
             }
             var activity = (Activity)Activator.CreateInstance(type);
             activity.Intent = intent;
+            activity.Title = System.Reflection.CustomAttributeExtensions.GetCustomAttribute<ActivityAttribute>(type)?.Label;
             activity.NoHistory = (flags & ActivityFlags.NoHistory) != 0;
             lock (stack)
             {
@@ -232,8 +233,21 @@ namespace Android.App
                 activity.PerformRestart();
                 activity.State = ActivityState.Started;
                 activity.PerformStart();
+                RedrawAll(activity.Window.DecorView);
             }
             Resume(activity);
+        }
+
+        private static void RedrawAll(Android.Views.View view)
+        {
+            view.DrawRequested = true;
+            if (view is Android.Views.ViewGroup group)
+            {
+                foreach (Android.Views.View child in group.Children)
+                {
+                    RedrawAll(child);
+                }
+            }
         }
 
         private static void Resume(Activity activity)
