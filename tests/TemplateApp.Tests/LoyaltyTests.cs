@@ -147,6 +147,7 @@ namespace TemplateApp.Tests
                 Assert.True(StaticUtilities.UserSignedIn);
                 Assert.Equal(SmithCard, Text("txt_my_rewards"));
                 Assert.Equal("barcode UPC_A: 429990100116", ((ImageView)DeviceHost.RequireView("QrCode")).ImageBitmap.Source);
+                Assert.Equal("SYRALIA Bucks: 12", Text("txt_syralia_bux"));
 
                 SignOut();
                 OpenRewards();
