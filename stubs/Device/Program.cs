@@ -8,7 +8,7 @@ namespace TemplateApp.Device
 {
     /// <summary>
     /// Reads commands one a line (screen, tap, touch, type, pick, button, marker, back, up,
-    /// network, wait, quit), plays them through Android.App.DeviceHost and lets the UI thread
+    /// network, notifications, wait, quit), plays them through Android.App.DeviceHost and lets the UI thread
     /// settle after each. An unknown id or command prints "error: ..." and the device goes on.
     /// </summary>
     public static class Program
@@ -135,6 +135,15 @@ namespace TemplateApp.Device
                         "off" => false,
                         _ => throw new ArgumentException("network on|off")
                     });
+                    break;
+                case "notifications":
+                    Need(parts, 1, "notifications on|off");
+                    DeviceHost.NotificationsEnabled = parts[0] switch
+                    {
+                        "on" => true,
+                        "off" => false,
+                        _ => throw new ArgumentException("notifications on|off")
+                    };
                     break;
                 case "wait":
                     Need(parts, 1, "wait MS");
