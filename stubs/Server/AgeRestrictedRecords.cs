@@ -1,6 +1,7 @@
 // Stand-in for the secure web API's age-restricted part (MobileApp/): the account's flags, the
 // offers site's settings and token, and the verification records of both programmes.
 using System.Globalization;
+using TemplateApp.Models;
 
 namespace TemplateApp.Server
 {
@@ -57,7 +58,7 @@ namespace TemplateApp.Server
                 return rows;
             });
 
-            ServerHost.Post<EaivCustRequest>(app, data, "/MobileApp/SelectTalrizoEAIVCustByModel", request =>
+            ServerHost.Post<TalrizoEAIVCust>(app, data, "/MobileApp/SelectTalrizoEAIVCustByModel", request =>
             {
                 EaivRecord record = FindEaiv(data, request);
                 var rows = new List<Dictionary<string, object>>();
@@ -87,7 +88,7 @@ namespace TemplateApp.Server
                 return rows;
             });
 
-            ServerHost.Post<EaivCustRequest>(app, data, "/MobileApp/UpdateTalrizoEAIVCustByModel", request =>
+            ServerHost.Post<TalrizoEAIVCust>(app, data, "/MobileApp/UpdateTalrizoEAIVCustByModel", request =>
             {
                 EaivRecord record = FindEaiv(data, request);
                 if (record == null)
@@ -118,7 +119,7 @@ namespace TemplateApp.Server
                 return record.TalrizoEaivCustId;
             });
 
-            ServerHost.Post<CyrotorCustRequest>(app, data, "/MobileApp/SelectCyrotorAgeVerificationCustByModel", request =>
+            ServerHost.Post<CyrotorAgeVerificationCust>(app, data, "/MobileApp/SelectCyrotorAgeVerificationCustByModel", request =>
             {
                 CyrotorRecord record = FindCyrotor(data, request);
                 var rows = new List<Dictionary<string, object>>();
@@ -148,7 +149,7 @@ namespace TemplateApp.Server
                 return rows;
             });
 
-            ServerHost.Post<CyrotorCustRequest>(app, data, "/MobileApp/UpdateCyrotorAgeVerificationCustByModel", request =>
+            ServerHost.Post<CyrotorAgeVerificationCust>(app, data, "/MobileApp/UpdateCyrotorAgeVerificationCustByModel", request =>
             {
                 CyrotorRecord record = FindCyrotor(data, request);
                 if (record == null)
@@ -196,14 +197,14 @@ namespace TemplateApp.Server
             }
         }
 
-        static EaivRecord FindEaiv(ServerData data, EaivCustRequest request)
+        static EaivRecord FindEaiv(ServerData data, TalrizoEAIVCust request)
         {
             return data.EaivRecords.FirstOrDefault(r => request.talrizo_eaiv_cust_id > 0 && r.TalrizoEaivCustId == request.talrizo_eaiv_cust_id)
                 ?? data.EaivRecords.FirstOrDefault(r => request.card_id > 0 && request.cust_id > 0 && r.CardId == request.card_id && r.CustId == request.cust_id)
                 ?? data.EaivRecords.FirstOrDefault(r => SamePerson(request.first_name, request.last_name, request.city, request.dob, r.FirstName, r.LastName, r.City, r.Dob));
         }
 
-        static CyrotorRecord FindCyrotor(ServerData data, CyrotorCustRequest request)
+        static CyrotorRecord FindCyrotor(ServerData data, CyrotorAgeVerificationCust request)
         {
             return data.CyrotorRecords.FirstOrDefault(r => request.cyrotor_age_verification_cust_id > 0 && r.CyrotorAgeVerificationCustId == request.cyrotor_age_verification_cust_id)
                 ?? data.CyrotorRecords.FirstOrDefault(r => request.card_id > 0 && request.cust_id > 0 && r.CardId == request.card_id && r.CustId == request.cust_id)

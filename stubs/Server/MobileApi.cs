@@ -1,6 +1,7 @@
 // Stand-in for the app's mobile web API (PlanetLayout/, Config/, Data/, DeviceMessaging/ and the
 // image folders Images/, CRMDocuments/, LoyaltyPromoImages/).
 using System.Globalization;
+using TemplateApp.Models;
 using System.IO.Compression;
 
 namespace TemplateApp.Server
@@ -47,20 +48,20 @@ namespace TemplateApp.Server
             ServerHost.Post<int>(app, data, "/Data/GetStoreCoupons", locationId =>
                 data.Coupons.Where(p => p.Locations.Contains(locationId)).Select(p => p.PromoId).ToList());
 
-            ServerHost.Post<PromotionInteractionRequest>(app, data, "/Data/ViewPromotion", request =>
+            ServerHost.Post<PromotionInteraction>(app, data, "/Data/ViewPromotion", request =>
                 RecordInteraction(data, data.Views, request, "viewed"));
 
-            ServerHost.Post<PromotionInteractionRequest>(app, data, "/Data/UseCoupon", request =>
+            ServerHost.Post<PromotionInteraction>(app, data, "/Data/UseCoupon", request =>
                 RecordInteraction(data, data.Uses, request, "used"));
 
-            ServerHost.Post<PromotionInteractionRequest>(app, data, "/Data/GetCouponUsageByDevice", request =>
+            ServerHost.Post<PromotionInteraction>(app, data, "/Data/GetCouponUsageByDevice", request =>
                 data.Uses
                     .Where(u => u.DeviceId == request.device_id && u.PromotionId == request.promotion_id)
                     .OrderBy(u => u.InteractionDate)
                     .Select(u => new Dictionary<string, object> { ["used_date"] = FormatDate(u.InteractionDate) })
                     .ToList());
 
-            ServerHost.Post<DigitalDataReportingRequest>(app, data, "/Data/UpdateDigitalDataReportingInformation", request =>
+            ServerHost.Post<DigitalDataReportingInfo>(app, data, "/Data/UpdateDigitalDataReportingInformation", request =>
             {
                 data.Reports.Add(new ReportRecord
                 {
@@ -90,7 +91,7 @@ namespace TemplateApp.Server
 
         static void MapDeviceMessaging(WebApplication app, ServerData data)
         {
-            ServerHost.Post<DeviceDataRequest>(app, data, "/DeviceMessaging/RegisterDevice", request =>
+            ServerHost.Post<DeviceData>(app, data, "/DeviceMessaging/RegisterDevice", request =>
             {
                 if (request == null || request.AccountId != data.Account.AccountId)
                 {
@@ -108,7 +109,7 @@ namespace TemplateApp.Server
                 return device.DeviceId;
             });
 
-            ServerHost.Post<DeviceDataRequest>(app, data, "/DeviceMessaging/UpdateDevice", request =>
+            ServerHost.Post<DeviceData>(app, data, "/DeviceMessaging/UpdateDevice", request =>
             {
                 DeviceRecord device = data.Devices.FirstOrDefault(d => d.DeviceId == request.DeviceId);
                 if (device == null || request.AccountId != data.Account.AccountId)
@@ -120,7 +121,7 @@ namespace TemplateApp.Server
                 return 1;
             });
 
-            ServerHost.Post<MessagesSinceDateRequest>(app, data, "/DeviceMessaging/RegisterForInstallMessages", request =>
+            ServerHost.Post<DeviceMessagesSinceDateRequest>(app, data, "/DeviceMessaging/RegisterForInstallMessages", request =>
             {
                 DeviceRecord device = data.Devices.FirstOrDefault(d => d.DeviceId == request.DeviceId);
                 if (device == null)
@@ -134,7 +135,7 @@ namespace TemplateApp.Server
                 return 1;
             });
 
-            ServerHost.Post<MessagesSinceDateRequest>(app, data, "/DeviceMessaging/GetDeviceMessagesSinceDate", request =>
+            ServerHost.Post<DeviceMessagesSinceDateRequest>(app, data, "/DeviceMessaging/GetDeviceMessagesSinceDate", request =>
                 data.Messages
                     .Where(m => m.SentDate >= request.LastCheckDate)
                     .OrderBy(m => m.SentDate)
@@ -148,7 +149,7 @@ namespace TemplateApp.Server
                         ["sent_date"] = FormatDate(m.SentDate)
                     }).ToList());
 
-            ServerHost.Post<DeviceLoyaltyMemberRequest>(app, data, "/DeviceMessaging/InsertDeviceLoyaltyMember", request =>
+            ServerHost.Post<DeviceLoyaltyMember>(app, data, "/DeviceMessaging/InsertDeviceLoyaltyMember", request =>
             {
                 DeviceMemberRecord link = data.DeviceMembers.FirstOrDefault(l => l.DeviceId == request.DeviceId && l.LoyaltyNumber == request.LoyaltyNumber);
                 if (link == null)
@@ -161,7 +162,7 @@ namespace TemplateApp.Server
                 return link.DeviceLoyaltyMemberId;
             });
 
-            ServerHost.Post<DeviceLoyaltyMemberRequest>(app, data, "/DeviceMessaging/SignInDeviceLoyaltyMember", request =>
+            ServerHost.Post<DeviceLoyaltyMember>(app, data, "/DeviceMessaging/SignInDeviceLoyaltyMember", request =>
             {
                 var links = data.DeviceMembers.Where(l => l.DeviceId == request.DeviceId && l.LoyaltyNumber == request.LoyaltyNumber).ToList();
                 foreach (DeviceMemberRecord link in links)
@@ -172,7 +173,7 @@ namespace TemplateApp.Server
                 return links.Count;
             });
 
-            ServerHost.Post<DeviceLoyaltyMemberRequest>(app, data, "/DeviceMessaging/SignOutDeviceLoyaltyMember", request =>
+            ServerHost.Post<DeviceLoyaltyMember>(app, data, "/DeviceMessaging/SignOutDeviceLoyaltyMember", request =>
             {
                 var links = data.DeviceMembers.Where(l => l.DeviceId == request.DeviceId && l.LoyaltyNumber == request.LoyaltyNumber && l.Active).ToList();
                 foreach (DeviceMemberRecord link in links)
@@ -215,7 +216,7 @@ namespace TemplateApp.Server
             };
         }
 
-        static object RecordInteraction(ServerData data, List<InteractionRecord> list, PromotionInteractionRequest request, string what)
+        static object RecordInteraction(ServerData data, List<InteractionRecord> list, PromotionInteraction request, string what)
         {
             if (!data.Deals.Concat(data.Coupons).Any(p => p.PromoId == request.promotion_id))
             {

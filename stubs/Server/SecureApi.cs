@@ -2,6 +2,7 @@
 // and cards, registration, points and transactions, clubs, emails, and the age-restricted area's
 // records.
 using System.Globalization;
+using TemplateApp.Models;
 
 namespace TemplateApp.Server
 {
@@ -22,7 +23,7 @@ namespace TemplateApp.Server
             MapPointsAndClubs(app, data);
             AgeRestrictedRecords.Map(app, data);
 
-            ServerHost.Post<EmailRequest>(app, data, "/MobileApp/InsertEncryptedEmail", email =>
+            ServerHost.Post<Email>(app, data, "/MobileApp/InsertEncryptedEmail", email =>
             {
                 data.Emails.Add(new EmailRecord
                 {
@@ -51,7 +52,7 @@ namespace TemplateApp.Server
 
         static void MapMembers(WebApplication app, ServerData data)
         {
-            ServerHost.Post<ValidateCardRequestBody>(app, data, "/MobileLoyaltyCustomer/SelectCardMemberUserZenvolorBunker", request =>
+            ServerHost.Post<ValidateCardRequest>(app, data, "/MobileLoyaltyCustomer/SelectCardMemberUserZenvolorBunker", request =>
             {
                 CardRecord card = FindSignInCard(data, request);
                 return card == null ? null : MemberAnswer(data, card);
@@ -79,7 +80,7 @@ namespace TemplateApp.Server
                 return new List<Dictionary<string, object>> { new Dictionary<string, object> { ["cardNums"] = cards.ToString(CultureInfo.InvariantCulture) } };
             });
 
-            ServerHost.Post<ExternalSignupRequest>(app, data, "/MobileLoyaltyCustomer/RegisterCardSignup", signup =>
+            ServerHost.Post<ExternalSignup>(app, data, "/MobileLoyaltyCustomer/RegisterCardSignup", signup =>
             {
                 CardRecord card = data.FindCard(Digits(signup.CardNumber));
                 if (card == null)
@@ -99,7 +100,7 @@ namespace TemplateApp.Server
                 return SignupAnswer("SUCCESS", card.CardNumber);
             });
 
-            ServerHost.Post<ExternalSignupRequest>(app, data, "/MobileLoyaltyCustomer/GenerateCardSignup", signup =>
+            ServerHost.Post<ExternalSignup>(app, data, "/MobileLoyaltyCustomer/GenerateCardSignup", signup =>
             {
                 var card = new CardRecord
                 {
@@ -113,7 +114,7 @@ namespace TemplateApp.Server
                 return SignupAnswer("SUCCESS", card.CardNumber);
             });
 
-            Func<CardMemberUserBody, object> updateMember = user =>
+            Func<CardMemberUser, object> updateMember = user =>
             {
                 MemberRecord member = int.TryParse(user.CustID, out int custId) ? data.FindMember(custId) : null;
                 if (member == null)
@@ -138,7 +139,7 @@ namespace TemplateApp.Server
             ServerHost.Post<string>(app, data, "/MobileApp/GetRegistrationFieldByProgramId", programId =>
                 data.RegistrationFields.Where(f => f.ProgramID.ToString(CultureInfo.InvariantCulture) == (programId ?? "").Trim()).ToList());
 
-            ServerHost.Post<MobileDeviceUserRequest>(app, data, "/MobileApp/UpdateSignInPointsNewMobileApp", request =>
+            ServerHost.Post<PostgreSQLMobileDeviceUser>(app, data, "/MobileApp/UpdateSignInPointsNewMobileApp", request =>
             {
                 CardRecord card = data.FindCard(request.CardNumber);
                 if (card == null)
@@ -211,7 +212,7 @@ namespace TemplateApp.Server
                 return new { points = program?.SignupPoints ?? 0, trans_desc = program?.SignupPointsDescription ?? "" };
             });
 
-            ServerHost.Post<TransAddRequest>(app, data, "/MobileApp/InsertTransAdd", request =>
+            ServerHost.Post<TransAdd>(app, data, "/MobileApp/InsertTransAdd", request =>
             {
                 CardRecord card = int.TryParse(request.card_id, out int cardId)
                     ? data.Cards.FirstOrDefault(c => c.CardId == cardId)
@@ -245,7 +246,7 @@ namespace TemplateApp.Server
         /// card must be registered, match one of the prefixes when some are sent, and belong to a
         /// member with that last name.
         /// </summary>
-        static CardRecord FindSignInCard(ServerData data, ValidateCardRequestBody request)
+        static CardRecord FindSignInCard(ServerData data, ValidateCardRequest request)
         {
             if (request == null || string.IsNullOrWhiteSpace(request.LastName))
             {
@@ -296,7 +297,7 @@ namespace TemplateApp.Server
             };
         }
 
-        static MemberRecord CreateMember(ServerData data, ExternalSignupRequest signup)
+        static MemberRecord CreateMember(ServerData data, ExternalSignup signup)
         {
             var member = new MemberRecord
             {
