@@ -46,7 +46,7 @@ namespace TemplateApp
 
             // Expected as a fraction such as 0.4; a value like 40 makes the images far wider than
             // the screen, and a non-numeric value throws.
-            double eaivWidthPercent = System.Convert.ToDouble(LoadedData.EaivImageWidthPercent);
+            double eaivWidthPercent = System.Convert.ToDouble(LoadedData.EaivImageWidthPercent, System.Globalization.CultureInfo.InvariantCulture);
 
             // Converts dp to pixels: 360 dp × 0.4 × density 3.0 gives 432 px.
             double width = displayWidth * eaivWidthPercent * Android.App.Application.Context.Resources.DisplayMetrics.Density;

@@ -70,7 +70,7 @@ namespace TemplateApp
                 {
                     TextView emptyButton = new TextView(this);
                     emptyButton.SetTextSize(ComplexUnitType.Dip, (float)(emptyButton.TextSize * 1.7 * LoadedData.ScaleAdjustmentRatio / Android.App.Application.Context.Resources.DisplayMetrics.Density));
-                    emptyButton.LayoutParameters = new ViewGroup.LayoutParams(ViewGroup.LayoutParams.MatchParent, Android.App.Application.Context.Resources.Configuration.ScreenHeightDp/2);
+                    emptyButton.LayoutParameters = new ViewGroup.LayoutParams(ViewGroup.LayoutParams.MatchParent, (int)(Android.App.Application.Context.Resources.Configuration.ScreenHeightDp/2 * Android.App.Application.Context.Resources.DisplayMetrics.Density));
                     emptyButton.Gravity = GravityFlags.AxisSpecified | GravityFlags.Bottom;
                     emptyButton.SetTextColor(LoadedData.TextColorOverBackground);
                     emptyButton.Text = "no promotions available";

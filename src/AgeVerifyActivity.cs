@@ -61,7 +61,7 @@ namespace TemplateApp
         /// matching later step. ClearFormFields binds the _et fields, so any path that reaches a
         /// submit must have called it first.
         /// </summary>
-        protected override void LoadActivityContent()
+        protected override async void LoadActivityContent()
         {
             SetContentView(Resource.Layout.age_verify_layout);
             TemplateApp.Utilities.StaticUtilities.SetUpSubActivity(this, NavigateUpEventHandler, null);
@@ -115,9 +115,11 @@ namespace TemplateApp
                 requestTalrizoEAIVCust.last_name = loggedInUser.LastName;
                 requestTalrizoEAIVCust.state = loggedInUser.State;
                 requestTalrizoEAIVCust.phone = loggedInUser.PhoneNumber;
-                // This blocks the UI thread until the server answers. A null table or no rows is
-                // treated as "never verified" and the form is prefilled.
-                DataTable talrizoEAIVTable = SharedClient.SelectTalrizoEAIVCustByModel(requestTalrizoEAIVCust).GetAwaiter().GetResult();
+                // The fields are bound before the server is asked, as the form can be submitted
+                // while it answers. A null table or no rows is treated as "never verified" and the
+                // form is prefilled.
+                ClearFormFields();
+                DataTable talrizoEAIVTable = await SharedClient.SelectTalrizoEAIVCustByModel(requestTalrizoEAIVCust);
                 if (talrizoEAIVTable != null)
                 {
                     if (talrizoEAIVTable.Rows.Count > 0)
@@ -259,7 +261,8 @@ namespace TemplateApp
 
         /// <summary>
         /// Switches to page two and hides every fallback option, then clears all fallback inputs
-        /// and messages. The callers then reveal only the option that applies.
+        /// and messages and turns page two's submit back on. The callers then reveal only the
+        /// option that applies.
         /// </summary>
         private void ResetSecondaryForm()
         {
@@ -304,6 +307,9 @@ namespace TemplateApp
             tvAgeVerifyTwoErrorMessage.Visibility = ViewStates.Gone;
             TextView tvAgeVerifyTwoProcessing = FindViewById<TextView>(Resource.Id.tvAgeVerifyTwoProcessing);
             tvAgeVerifyTwoProcessing.Visibility = ViewStates.Gone;
+            Button btnAgeVerifyTwoSubmit = FindViewById<Button>(Resource.Id.btnAgeVerifyTwoSubmit);
+            btnAgeVerifyTwoSubmit.Clickable = true;
+            btnAgeVerifyTwoSubmit.Invalidate();
         }
 
         /// <summary>
@@ -1150,6 +1156,15 @@ namespace TemplateApp
                         sbErrorMessage.Append("Birth Date has invalid year");
                         validatedInput = true;
                     }
+                    if (!validatedInput && birthDay > DateTime.DaysInMonth(birthYear, birthMonth))
+                    {
+                        if (sbErrorMessage.Length > 0)
+                        {
+                            sbErrorMessage.Append("\n");
+                        }
+                        sbErrorMessage.Append("Birth Date has invalid day");
+                        validatedInput = true;
+                    }
                     if (!validatedInput)
                     {
                         // A birth date later than exactly 21 years before now is rejected. For
@@ -1233,6 +1248,15 @@ namespace TemplateApp
                             sbErrorMessage.Append("\n");
                         }
                         sbErrorMessage.Append("Date of Birth has invalid year");
+                        validatedInput = true;
+                    }
+                    if (!validatedInput && birthDay > DateTime.DaysInMonth(birthYear, birthMonth))
+                    {
+                        if (sbErrorMessage.Length > 0)
+                        {
+                            sbErrorMessage.Append("\n");
+                        }
+                        sbErrorMessage.Append("Date of Birth has invalid day");
                         validatedInput = true;
                     }
                     if (!validatedInput)

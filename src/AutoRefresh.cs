@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Threading.Tasks;
 
 using Android.App;
@@ -31,8 +32,8 @@ namespace TemplateApp
         private static Task RefreshTask;
 
         /// <summary>
-        /// A multicast delegate returning Task awaits only the last subscriber's Task, so earlier
-        /// handlers may still be running when the await completes.
+        /// A multicast delegate returning Task gives only the last subscriber's Task, so each
+        /// event is raised through its invocation list and every subscriber's Task is awaited.
         /// </summary>
         public delegate Task RefreshEventHandler();
         public static event RefreshEventHandler OnRefreshData;
@@ -81,12 +82,23 @@ namespace TemplateApp
                         // would throw.
                         if (OnRefreshData != null)
                         {
-                            await OnRefreshData();
+                            // A loader that fails is logged here, so OnRefresh still runs for the
+                            // data the other loaders brought in.
+                            try
+                            {
+                                await Task.WhenAll(OnRefreshData.GetInvocationList().Cast<RefreshEventHandler>().Select(handler => handler()));
+                            } catch (Exception e)
+                            {
+                                if (System.Diagnostics.Debugger.IsAttached)
+                                {
+                                    System.Console.WriteLine(e);
+                                }
+                            }
                             GC.Collect();
                         }
                         if (OnRefresh != null)
                         {
-                            await OnRefresh();
+                            await Task.WhenAll(OnRefresh.GetInvocationList().Cast<RefreshEventHandler>().Select(handler => handler()));
                             GC.Collect();
                         }
                     }

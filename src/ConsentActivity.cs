@@ -388,8 +388,8 @@ namespace TemplateApp
         }
         private void FailedSubmissionUIThread()
         {
-            _btnSubmit.Enabled = false;
-            _btnSubmit.Clickable = false;
+            _btnSubmit.Enabled = true;
+            _btnSubmit.Clickable = true;
             _btnSubmit.Invalidate();
             this.FindViewById<TextView>(Resource.Id.error_text).Text = "Unexpected error occurred.\nPlease try again later.";
             this.FindViewById<TextView>(Resource.Id.error_text).Visibility = ViewStates.Visible;
@@ -488,16 +488,16 @@ namespace TemplateApp
         }
         /// <summary>
         /// Picks the next screen for a vendor. For "talrizo", a remote lookup runs only when no sole
-        /// ODA id is loaded, and it blocks the calling thread until it finishes.
+        /// ODA id is loaded, and the next screen opens once it answers.
         /// </summary>
-        private void SubmitUrlClick(string vendor)
+        private async void SubmitUrlClick(string vendor)
         {
             if (vendor == "talrizo")
             {
                 string touchless_flag = "N";
                 if (string.IsNullOrEmpty(LoadedData.TalrizoSoleOdaId))
                 {
-                    var talrizoTouchlessFlagResult = WebClients.SharedClient.SelectAccountIDByAccountID(StaticUtilities.StaticAccountIdString).GetAwaiter().GetResult();
+                    var talrizoTouchlessFlagResult = await WebClients.SharedClient.SelectAccountIDByAccountID(StaticUtilities.StaticAccountIdString);
                     if (talrizoTouchlessFlagResult != null && talrizoTouchlessFlagResult.Rows.Count > 0)
                     {
                         if (talrizoTouchlessFlagResult.Rows[0]["oda_enabled_flag"].ToString() == "Y")

@@ -49,7 +49,7 @@ namespace TemplateApp
             base.OnStart();
         }
 
-        protected override void LoadActivityContent()
+        protected override async void LoadActivityContent()
         {
             SetContentView(Resource.Layout.CyrotorAgeVerify);
 
@@ -84,7 +84,8 @@ namespace TemplateApp
                 int tmpAgeVerificationStatus = 0;
                 string tmpLexId = "";
                 string tmpCardNum = "";
-                DataTable tmpDataTable = SharedClient.SelectCyrotorAgeVerificationCustByModel(tmpCyrotorAgeCust).GetAwaiter().GetResult();
+                ClearFormFields();//bind the fields first: the form stays on screen, and can be submitted, on every path
+                DataTable tmpDataTable = await SharedClient.SelectCyrotorAgeVerificationCustByModel(tmpCyrotorAgeCust);
                 if (tmpDataTable != null && tmpDataTable.Rows.Count > 0)
                 {
                     tmpLexId = tmpDataTable.Rows[0]["lex_id"].ToString();

@@ -61,8 +61,8 @@ namespace TemplateApp
         {
             try
             {
-                // Any exception from building the layout is swallowed, and it is only written out
-                // when a debugger is attached, so the screen can be left without content.
+                // An exception from building the layout is only written out when a debugger is
+                // attached; the user is told by a toast, and the screen can be left without content.
                 Initialize();
                 SetLayout(initialBody);
             }
@@ -70,6 +70,7 @@ namespace TemplateApp
             {
                 if (Debugger.IsAttached)
                     Console.WriteLine(ex);
+                Toast.MakeText(ApplicationContext, "Unexpected error occurred.\nPlease try again later.", ToastLength.Long).Show();
             }
         }
 
@@ -152,10 +153,9 @@ namespace TemplateApp
 
             foreach (Deal deal in GetDealsList())
             {
-                // Matching is case-insensitive on the description. A deal whose
-                // PromotionTypeDescription is null throws here, unlike the coupon filter, which
-                // checks for null first.
-                if (deal.PromotionTypeDescription.ToLower() == "promos daily deal")
+                // Matching is case-insensitive on the description. A deal with no description is
+                // skipped before ToLower, as in the coupon filter.
+                if (!string.IsNullOrEmpty(deal.PromotionTypeDescription) && deal.PromotionTypeDescription.ToLower() == "promos daily deal")
                 {
                     DealManager manager = new DealManager() { deal = deal, context = this };
                     animalManagers.Add(manager);
@@ -171,9 +171,9 @@ namespace TemplateApp
                 // by density to express it in dip. For example, 42px at density 3 with ratio 1
                 // gives 42*1.7/3 = 23.8dip.
                 statusView.SetTextSize(ComplexUnitType.Dip, (float)(statusView.TextSize * 1.7 * LoadedData.ScaleAdjustmentRatio / Application.Context.Resources.DisplayMetrics.Density));
-                // The placeholder takes half the screen height in dp, with its text at the bottom.
-                // For example, a 720dp screen gives a height of 360.
-                statusView.LayoutParameters = new ViewGroup.LayoutParams(-1, (int)Application.Context.Resources.Configuration.ScreenHeightDp / 2);
+                // The placeholder takes half the screen height, in pixels, with its text at the
+                // bottom. For example, a 720dp screen at density 3 gives a height of 1080.
+                statusView.LayoutParameters = new ViewGroup.LayoutParams(-1, (int)(Application.Context.Resources.Configuration.ScreenHeightDp / 2 * Application.Context.Resources.DisplayMetrics.Density));
                 statusView.Gravity = GravityFlags.Bottom | GravityFlags.CenterHorizontal;
                 statusView.SetTextColor(Android.Graphics.Color.White);
                 statusView.Text = "Currently Not Available";
@@ -220,7 +220,7 @@ namespace TemplateApp
             {
                 TextView statusView = new TextView(this);
                 statusView.SetTextSize(ComplexUnitType.Dip, (float)(statusView.TextSize * 1.7 * LoadedData.ScaleAdjustmentRatio / Application.Context.Resources.DisplayMetrics.Density));
-                statusView.LayoutParameters = new ViewGroup.LayoutParams(-1, (int)Application.Context.Resources.Configuration.ScreenHeightDp / 2);
+                statusView.LayoutParameters = new ViewGroup.LayoutParams(-1, (int)(Application.Context.Resources.Configuration.ScreenHeightDp / 2 * Application.Context.Resources.DisplayMetrics.Density));
                 statusView.Gravity = GravityFlags.Bottom | GravityFlags.CenterHorizontal;
                 statusView.SetTextColor(Android.Graphics.Color.White);
                 statusView.Text = "Currently Not Available";
@@ -254,7 +254,7 @@ namespace TemplateApp
             {
                 // The promos tab uses the same deals list as the daily tab, but with a different
                 // description filter, so a deal appears on only one of the two tabs.
-                if (deal.PromotionTypeDescription.ToLower() == "promos in-store")
+                if (!string.IsNullOrEmpty(deal.PromotionTypeDescription) && deal.PromotionTypeDescription.ToLower() == "promos in-store")
                 {
                     DealManager manager = new DealManager() { deal = deal, context = this };
                     animalManagers.Add(manager);
@@ -265,7 +265,7 @@ namespace TemplateApp
             {
                 TextView statusView = new TextView(this);
                 statusView.SetTextSize(ComplexUnitType.Dip, (float)(statusView.TextSize * 1.7 * LoadedData.ScaleAdjustmentRatio /  Application.Context.Resources.DisplayMetrics.Density));
-                statusView.LayoutParameters = new ViewGroup.LayoutParams(-1, (int)Application.Context.Resources.Configuration.ScreenHeightDp / 2);
+                statusView.LayoutParameters = new ViewGroup.LayoutParams(-1, (int)(Application.Context.Resources.Configuration.ScreenHeightDp / 2 * Application.Context.Resources.DisplayMetrics.Density));
                 statusView.Gravity = GravityFlags.Bottom | GravityFlags.CenterHorizontal;
                 statusView.SetTextColor(Android.Graphics.Color.White);
                 statusView.Text = "Currently Not Available";
@@ -394,6 +394,7 @@ namespace TemplateApp
             public override void FillPromotionView(ref View view)
             {
                 TimeSpan timeDif = deal.EndDateTime - DateTime.Now;
+                if (timeDif < TimeSpan.Zero) timeDif = TimeSpan.Zero;
 
                 view.FindViewById<TextView>(Resource.Id.swipeListRowTitle).Text = deal.PromoTitle;
                 if(deal.PointCost != 0)
@@ -402,8 +403,8 @@ namespace TemplateApp
                     view.FindViewById<TextView>(Resource.Id.swipeListRowSubtitle).Text = deal.PromoTerms ?? "";
                 // The "dd" and "hh" formats give the days and hours parts of the remaining span,
                 // padded to two digits. For example, 3 days 5 hours 40 minutes left shows "EXPIRES
-                // IN 03 DAYS 05 HOURS". For a deal that has already ended the span is negative,
-                // but these custom formats print no sign.
+                // IN 03 DAYS 05 HOURS". A deal that has already ended shows 00 DAYS 00 HOURS, as
+                // these custom formats print no sign.
                 view.FindViewById<TextView>(Resource.Id.expirationTextView).Text = "EXPIRES IN " + timeDif.ToString("dd") + " DAYS " + timeDif.ToString("hh") + " HOURS";
                 try
                 {
@@ -495,6 +496,7 @@ namespace TemplateApp
             public override void FillPromotionView(ref View view)
             {
                 TimeSpan timeDif = coupon.EndDateTime - DateTime.Now;
+                if (timeDif < TimeSpan.Zero) timeDif = TimeSpan.Zero;
 
                 view.FindViewById<TextView>(Resource.Id.couponTitle).Text = coupon.PromoTitle;
                 view.FindViewById<TextView>(Resource.Id.couponSubTitle).Text = coupon.PromoTerms;

@@ -65,9 +65,10 @@ namespace TemplateApp
             }
             catch (Exception ex)
             {
-                // Any failure while building the layout is swallowed. Without a debugger attached
-                // nothing is logged and the screen is left as it was.
+                // A failure while building the layout is logged only with a debugger attached; the
+                // user is told by a toast and the screen is left as it was.
                 if (Debugger.IsAttached) Console.WriteLine(ex);
+                Toast.MakeText(ApplicationContext, "Unexpected error occurred.\nPlease try again later.", ToastLength.Long).Show();
             }
         }
 
@@ -199,7 +200,7 @@ namespace TemplateApp
                 ntavailTV.SetTextSize(Android.Util.ComplexUnitType.Sp, (float)(ntavailTV.TextSize * 1.7 * LoadedData.ScaleAdjustmentRatio / Application.Context.Resources.DisplayMetrics.Density));
                 ntavailTV.LayoutParameters = new ViewGroup.LayoutParams(
                     ViewGroup.LayoutParams.MatchParent, //layout width (match parent)
-                    Application.Context.Resources.Configuration.ScreenHeightDp / 2  //layout height (we use this so the content appears half way on the screen)
+                    (int)(Application.Context.Resources.Configuration.ScreenHeightDp / 2 * Application.Context.Resources.DisplayMetrics.Density)  //layout height in pixels (we use this so the content appears half way on the screen)
                 );
                 ntavailTV.Gravity = GravityFlags.CenterHorizontal | GravityFlags.Bottom;
                 ntavailTV.SetTextColor(Android.Graphics.Color.White);
@@ -267,7 +268,7 @@ namespace TemplateApp
                 ntavailTV.SetTextSize(Android.Util.ComplexUnitType.Sp, (float)(ntavailTV.TextSize * 1.7 * LoadedData.ScaleAdjustmentRatio / Application.Context.Resources.DisplayMetrics.Density));
                 ntavailTV.LayoutParameters = new ViewGroup.LayoutParams(
                     ViewGroup.LayoutParams.MatchParent, //layout width (match parent)
-                    Application.Context.Resources.Configuration.ScreenHeightDp / 2  //layout height (we use this so the content appears half way on the screen)
+                    (int)(Application.Context.Resources.Configuration.ScreenHeightDp / 2 * Application.Context.Resources.DisplayMetrics.Density)  //layout height in pixels (we use this so the content appears half way on the screen)
                 );
                 ntavailTV.Gravity = GravityFlags.CenterHorizontal | GravityFlags.Bottom;
                 ntavailTV.SetTextColor(Android.Graphics.Color.White);
@@ -332,7 +333,7 @@ namespace TemplateApp
                 ntavailTV.SetTextSize(Android.Util.ComplexUnitType.Sp, (float)(ntavailTV.TextSize * 1.7 * LoadedData.ScaleAdjustmentRatio / Application.Context.Resources.DisplayMetrics.Density));
                 ntavailTV.LayoutParameters = new ViewGroup.LayoutParams(
                     ViewGroup.LayoutParams.MatchParent, //layout width (match parent)
-                    Application.Context.Resources.Configuration.ScreenHeightDp / 2  //layout height (we use this so the content appears half way on the screen)
+                    (int)(Application.Context.Resources.Configuration.ScreenHeightDp / 2 * Application.Context.Resources.DisplayMetrics.Density)  //layout height in pixels (we use this so the content appears half way on the screen)
                 );
                 ntavailTV.Gravity = GravityFlags.CenterHorizontal | GravityFlags.Bottom;
                 ntavailTV.SetTextColor(Android.Graphics.Color.White);
@@ -458,9 +459,11 @@ namespace TemplateApp
 
             public override void FillPromotionView(ref View view)
             {
-                // Expired deals give a negative span. The custom "dd"/"hh" formats drop the sign
-                // and zero-pad, so 3 days 5 hours shows "03 DAYS 05 HOURS".
+                // An expired deal's negative span is shown as zero, since the custom "dd"/"hh"
+                // formats would drop its sign. They zero-pad, so 3 days 5 hours shows "03 DAYS 05
+                // HOURS".
                 TimeSpan span = deal.EndDateTime - DateTime.Now;
+                if (span < TimeSpan.Zero) span = TimeSpan.Zero;
                 view.FindViewById<TextView>(Resource.Id.deliHotTitle).Text = deal.PromoTitle;
                 view.FindViewById<TextView>(Resource.Id.deliHotSubtitle).Text = deal.PromotionTypeDescription ?? string.Empty;
                 view.FindViewById<TextView>(Resource.Id.deliExpireCTA).Text = $"EXPIRES IN {span.ToString("dd")} DAYS {span.ToString("hh")} HOURS";
@@ -543,6 +546,7 @@ namespace TemplateApp
             public override void FillPromotionView(ref View view)
             {
                 TimeSpan span = coupon.EndDateTime - DateTime.Now;
+                if (span < TimeSpan.Zero) span = TimeSpan.Zero;
                 view.FindViewById<TextView>(Resource.Id.deliCouponTitle).Text = coupon.PromoTitle;
                 view.FindViewById<TextView>(Resource.Id.deliCouponSubtitle).Text = coupon.PromoTerms;
                 view.FindViewById<TextView>(Resource.Id.deliCouponExpireCTA).Text = $"EXPIRES IN {span.ToString("dd")} DAYS {span.ToString("hh")} HOURS";

@@ -130,6 +130,7 @@ namespace TemplateApp
                         Succeeded(updatedUser);
                         return;
                     }
+                    failMessage = "Failed to Update Profile, Contact Support";
                 }
                 if (failMessage != "")
                 {

@@ -107,7 +107,7 @@ namespace TemplateApp
             }
         }
         #region Feedback Submission
-        private void SubmitFeedback()
+        private async void SubmitFeedback()
         {
             EditText txtName = (EditText)FindViewById(Resource.Id.txtName);
             EditText txtPhone = (EditText)FindViewById(Resource.Id.txtPhone);
@@ -174,10 +174,11 @@ namespace TemplateApp
                         SubjectLine = "Feedback from User via Mobile App",
                         BodyText = strBody
                     };
-                    Task.Run(() =>
+                    if (!await WebClients.SharedClient.InsertEmail(emailModel))
                     {
-                        WebClients.SharedClient.InsertEmail(emailModel);
-                    });
+                        txtResults.Text = "Unexpected error occurred.\nPlease try again later.";
+                        return;
+                    }
                     Toast.MakeText(this.ApplicationContext, "Thanks for your feedback!", ToastLength.Long).Show();
                     //Go to another Activity as screen is refreshed
                     OnBackPressed();

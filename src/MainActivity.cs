@@ -212,7 +212,7 @@ namespace TemplateApp
 
                 try
                 {
-                    multiplier = (float)Convert.ToDouble(LoadedData.AnnouncementTextScalar);
+                    multiplier = (float)Convert.ToDouble(LoadedData.AnnouncementTextScalar, System.Globalization.CultureInfo.InvariantCulture);
                 }
                 catch
                 {
@@ -220,9 +220,10 @@ namespace TemplateApp
                 }
 
                 // The TextSize getter returns pixels but the setter takes scaled pixels, so the
-                // value is rescaled before the multiplier applies. For example, 48 px read back
-                // with a multiplier of 1.5 gives 48 / 3 * 1.5 = 24.
-                announcementTextView.TextSize = ((announcementTextView.TextSize / (float)3) * multiplier);
+                // value is divided by the scaled density before the multiplier applies. For
+                // example, 48 px read back at a scaled density of 3 with a multiplier of 1.5 gives
+                // 48 / 3 * 1.5 = 24.
+                announcementTextView.TextSize = ((announcementTextView.TextSize / ApplicationContext.Resources.DisplayMetrics.ScaledDensity) * multiplier);
 
                 if (text.Length < 80)
                 {

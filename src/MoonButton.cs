@@ -41,9 +41,8 @@ namespace TemplateApp {
 			Initialize();
 		}
 
+		// The text paint and the alignment are shared by every button, so they are not released here.
 		public override void Dispose() {
-			textAlign?.Dispose();
-			textPaint?.Dispose();
 			base.Dispose();
 		}
 
@@ -141,19 +140,28 @@ namespace TemplateApp {
 		}
 
 		public override bool ContainsPoint( float pX, float pY ) {
-			// Converts the touch to coordinates relative to the text origin, because GetTextBounds
-			// measures from the baseline at zero.
-			int yPos = Convert.ToInt32( pY - textPosition[1] );
-			int xPos;
-			if ( textAlign == Align.Left )
-				xPos = Convert.ToInt32( pX - textPosition[0] );
-			else
-				xPos = Convert.ToInt32( pX - ( textPosition[0] - textPaint.MeasureText( Title ) ) );
+			// Converts the touch to coordinates relative to each line's origin, placed as Draw places
+			// the lines, because GetTextBounds measures from the baseline at zero.
+			using ( Rect bounds = new Rect() ) {
+				textPaint.GetTextBounds( "|", 0, 1, bounds );
+				float textHeight = bounds.Height();
+				string[] lines = Title.Split( "\n" );
+				float lineY = position[1] + ( radius * 0.7f ) - ( ( textHeight * 1.25F ) * lines.Length / 2 );
+				foreach ( string line in lines ) {
+					string drawn = " " + line + " ";
+					int yPos = Convert.ToInt32( pY - lineY );
+					int xPos;
+					if ( textAlign == Align.Left )
+						xPos = Convert.ToInt32( pX - textPosition[0] );
+					else
+						xPos = Convert.ToInt32( pX - ( textPosition[0] - textPaint.MeasureText( drawn ) ) );
 
-			Rect bounds = new Rect();
-			textPaint.GetTextBounds( Title, 0, Title.Length, bounds );
-			if ( bounds.Contains( xPos, yPos ) ) 
-				return true;
+					textPaint.GetTextBounds( drawn, 0, drawn.Length, bounds );
+					if ( bounds.Contains( xPos, yPos ) )
+						return true;
+					lineY += textHeight * 1.25F;
+				}
+			}
 
 			return base.ContainsPoint( pX, pY );
 		}

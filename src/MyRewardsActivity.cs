@@ -78,7 +78,9 @@ namespace TemplateApp
             if (StaticUtilities.UserSignedIn)
             {
                 // New dialog managers are created on every signed-in layout pass, and they are
-                // bound to this activity.
+                // bound to this activity. The previous pair is released before it is replaced.
+                signOutManager?.Dispose();
+                deleteAccountManager?.Dispose();
                 signOutManager = new SignOutConfirmationManager(this);
                 deleteAccountManager = new DeleteAccountConfirmationManager(this);
                 SetContentView(Resource.Layout.activity_my_rewards_qr_card);
@@ -605,7 +607,7 @@ namespace TemplateApp
                     DeviceSpecRepository.UpSertDeviceSpec("UserLoggedIn", "FALSE");
                     DeviceSpecRepository.UpSertDeviceSpec("UserCardNumber", "");
                     DeviceSpecRepository.UpSertDeviceSpec("UserCardId", "");
-                    DeviceSpecRepository.UpSertDeviceSpec("UserLastName", "");
+                    DeviceSpecRepository.UpSertDeviceSpec("UserCustId", "");
 
                     DeviceSpecRepository.UpSertDeviceSpec("UserCardPointBalance", "");
                     DeviceSpecRepository.UpSertDeviceSpec("UserEmailAddress", "");
@@ -693,7 +695,7 @@ namespace TemplateApp
                 CancelText = "No";
             }
 
-            public override void Confirm()
+            public override async void Confirm()
             {
                 try
                 {
@@ -759,12 +761,12 @@ namespace TemplateApp
                             emailModel.SubjectLine += " - DEV";
                         }
 
-                        // The email insert is fire-and-forget. The toast and the sign-out happen
-                        // whether or not it succeeds.
-                        Task.Run(() =>
+                        // The toast and the sign-out wait for the server to take the email. A
+                        // failure ends in the catch below, and the user stays signed in.
+                        if (!await SharedClient.InsertEmail(emailModel))
                         {
-                            SharedClient.InsertEmail(emailModel);
-                        });
+                            throw new InvalidOperationException("Delete request not recorded");
+                        }
                         // The saved number is blanked so the sign-in form is not prefilled after a
                         // deletion request.
                         DeviceSpecRepository.UpSertDeviceSpec("SavedCardNumber", "");
@@ -838,9 +840,8 @@ namespace TemplateApp
             CardMemberUser results = null;
             results = await SharedClient.ValidatePostGresCredentials(validateCardRequest).ConfigureAwait(false);
 
-            // The stored level must parse as an integer. An empty value, as written on sign-out,
-            // makes Convert throw outside the try block below.
-            int currentPromoLevel = Convert.ToInt32(DeviceSpecRepository.ReadDeviceSpecByKeyName("UserCarWashPromoLevel").KeyValue.ToString());
+            // An empty stored level, as written when the server sent none, counts as 0.
+            Int32.TryParse(DeviceSpecRepository.ReadDeviceSpecByKeyName("UserCarWashPromoLevel").KeyValue, out int currentPromoLevel);
 
 
             if (results != null && !string.IsNullOrEmpty(results.CarWashPromoLevel))

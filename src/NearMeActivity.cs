@@ -37,6 +37,8 @@ namespace TemplateApp
 
 		private Location selectedLocation;
 
+		private static readonly object favoriteToggleLock = new object();
+
 		protected override string PageTitle => "Locations";
 
 		public override void OnBackPressed()
@@ -352,7 +354,8 @@ namespace TemplateApp
 				MapFragment mapFragment = MapFragment.NewInstance();
 				mapFragment.GetMapAsync(this);
 
-				FragmentManager.BeginTransaction().Add(Resource.Id.nearme_lay_contentlayout, mapFragment, "map_fragment").Commit();
+				// Replace takes off the map fragment of an earlier map view, so they do not pile up.
+				FragmentManager.BeginTransaction().Replace(Resource.Id.nearme_lay_contentlayout, mapFragment, "map_fragment").Commit();
 			}
 			catch
 			{
@@ -472,8 +475,8 @@ namespace TemplateApp
 			{
 				locationDetailsAddressMain.Text += $"\n{location.Address2}";
 				// A two-line address is shrunk to 75% of its current size so that it fits the same
-				// box.
-				locationDetailsAddressMain.TextSize = locationDetailsAddressMain.TextSize * .75f;
+				// box. TextSize reads pixels, so it is set back in pixels.
+				locationDetailsAddressMain.SetTextSize(Android.Util.ComplexUnitType.Px, locationDetailsAddressMain.TextSize * .75f);
 			}
 
 			if (!string.IsNullOrEmpty(location.LocationPhone))
@@ -710,9 +713,12 @@ namespace TemplateApp
 				// Update locally stored preferrences
 				new System.Threading.Thread(new System.Threading.ThreadStart(() =>
 				{
-					// This runs off the UI thread. Two quick taps start two threads with no
-					// ordering between them, so the stored rows may be toggled in either order.
-					ToggleFavoriteLocation(location);
+					// This runs off the UI thread. Two quick taps start two threads; the lock lets
+					// only one read and write the stored row at a time, so each tap toggles it once.
+					lock (favoriteToggleLock)
+					{
+						ToggleFavoriteLocation(location);
+					}
 				})).Start();
 			};
 
@@ -775,12 +781,13 @@ namespace TemplateApp
 
 		private void ShowSelectedLocationInMap(object sender, EventArgs e)
 		{
-			// Parts of the address are joined with %20 but are not otherwise escaped. The geo:
-			// query with 0,0 asks the maps app to search by address.
+			// Each part of the address is escaped, so a "#" or "&" stays in the query, and the
+			// parts are joined with %20. The geo: query with 0,0 asks the maps app to search by
+			// address.
 			Android.Net.Uri gmapIntentUri = Android.Net.Uri.Parse("geo:0,0?q=" +
-				selectedLocation.Address1 + "%20" +
-				selectedLocation.City + ",%20" +
-				selectedLocation.State);
+				System.Uri.EscapeDataString(selectedLocation.Address1 ?? "") + "%20" +
+				System.Uri.EscapeDataString(selectedLocation.City ?? "") + ",%20" +
+				System.Uri.EscapeDataString(selectedLocation.State ?? ""));
 
 			using (Intent mapIntent = new Intent(Intent.ActionView, gmapIntentUri))
 			{

@@ -43,107 +43,115 @@ namespace TemplateApp
             FindViewById<Button>(Resource.Id.RegSubmitButton).Text = "Registering...";
             FindViewById<Button>(Resource.Id.RegSubmitButton).Invalidate();
 
-            await Task.Run(async () =>
+            try
             {
-                var cardNum = FindViewById<TextView>(Resource.Id.RegCardNum).Text?.Trim();
-                var email = FindViewById<TextView>(Resource.Id.RegEmail).Text?.Trim();
-                var firstN = FindViewById<TextView>(Resource.Id.RegFirstName).Text?.Trim();
-                var lastN = FindViewById<TextView>(Resource.Id.RegLastName).Text?.Trim();
-                var gender = "";
-                var addr1 = FindViewById<TextView>(Resource.Id.RegAddr1).Text?.Trim();
-                var city = FindViewById<TextView>(Resource.Id.RegCity).Text?.Trim();
-                var state = FindViewById<TextView>(Resource.Id.RegState).Text?.Trim();
-                var zip = FindViewById<TextView>(Resource.Id.RegZip).Text?.Trim();
-                var phoneNumber = FindViewById<TextView>(Resource.Id.RegPhone).Text?.Trim();
-                var bd = FindViewById<TextView>(Resource.Id.RegBirthDay).Text?.Trim();
-                var bm = FindViewById<TextView>(Resource.Id.RegBirthMonth).Text?.Trim();
-                var prof = new ProfileInput()
+                await Task.Run(async () =>
                 {
-                    CardNumber = cardNum,
-                    Email = email,
-                    FirstName = firstN,
-                    LastName = lastN,
-                    Gender = gender,
-                    Address = addr1,
-                    City = city,
-                    State = state,
-                    Zip = zip,
-                    PhoneNumber = phoneNumber,
-                    BirthDay = bd,
-                    BirthMonth = bm
-                };
-                failMessage = "";
-                //Get the program Id that we are going to sign up the user for, this starts as the hard-wired progIdInt from StaticUtilities for the initial registration
-                var tgtProgramId = StaticUtilities.StaticProgramIdInt;
-                //ValidateInputs
-                var valid = InputValidator.InputIsValid(prof, ref failMessage, ref tgtProgramId);
-                // finish inputting register information
-                if (valid)
-                {
-                    var bday = "";
-                    if (!string.IsNullOrEmpty(bd) && !string.IsNullOrEmpty(bm))
-                    {
-                        bday = (bm.PadLeft(2, '0')) + "/" + (bd.PadLeft(2, '0'));
-                    }
-
-                    var urlInfo = new ExternalSignup()
+                    var cardNum = FindViewById<TextView>(Resource.Id.RegCardNum).Text?.Trim();
+                    var email = FindViewById<TextView>(Resource.Id.RegEmail).Text?.Trim();
+                    var firstN = FindViewById<TextView>(Resource.Id.RegFirstName).Text?.Trim();
+                    var lastN = FindViewById<TextView>(Resource.Id.RegLastName).Text?.Trim();
+                    var gender = "";
+                    var addr1 = FindViewById<TextView>(Resource.Id.RegAddr1).Text?.Trim();
+                    var city = FindViewById<TextView>(Resource.Id.RegCity).Text?.Trim();
+                    var state = FindViewById<TextView>(Resource.Id.RegState).Text?.Trim();
+                    var zip = FindViewById<TextView>(Resource.Id.RegZip).Text?.Trim();
+                    var phoneNumber = FindViewById<TextView>(Resource.Id.RegPhone).Text?.Trim();
+                    var bd = FindViewById<TextView>(Resource.Id.RegBirthDay).Text?.Trim();
+                    var bm = FindViewById<TextView>(Resource.Id.RegBirthMonth).Text?.Trim();
+                    var prof = new ProfileInput()
                     {
                         CardNumber = cardNum,
-                        ProgramId = tgtProgramId,
                         Email = email,
                         FirstName = firstN,
                         LastName = lastN,
+                        Gender = gender,
                         Address = addr1,
                         City = city,
                         State = state,
                         Zip = zip,
                         PhoneNumber = phoneNumber,
-                        Birthday = bday,
-                        AcceptsEmails = "N",
-                        AcceptsTexts = "N"
+                        BirthDay = bd,
+                        BirthMonth = bm
                     };
-                    var result = string.IsNullOrEmpty(cardNum)
-                        ? await SharedClient.GenerateCardSignup(urlInfo).ConfigureAwait(false)
-                        : await SharedClient.RegisterCardSignup(urlInfo).ConfigureAwait(false);
-                    if (result == null || result.Rows.Count == 0)
+                    failMessage = "";
+                    //Get the program Id that we are going to sign up the user for, this starts as the hard-wired progIdInt from StaticUtilities for the initial registration
+                    var tgtProgramId = StaticUtilities.StaticProgramIdInt;
+                    //ValidateInputs
+                    var valid = InputValidator.InputIsValid(prof, ref failMessage, ref tgtProgramId);
+                    // finish inputting register information
+                    if (valid)
                     {
-                        valid = false;
-                        failMessage = "Failed to Register\nPlease Contact Customer Support";
-                    }
-                    else
-                    {
-                        DataRow oneRow = result.Rows[0];
-                        if (oneRow["error_message"].ToString().ToUpper() == "SUCCESS")
+                        var bday = "";
+                        if (!string.IsNullOrEmpty(bd) && !string.IsNullOrEmpty(bm))
                         {
-                            var results = SharedClient.ValidatePostGresCredentials(
-                                new ValidateCardRequest()
-                                {
-                                    CardNumber = oneRow["card_num"].ToString(),
-                                    LastName = lastN
-                                }).GetAwaiter().GetResult();
-                            if (results != null && !string.IsNullOrEmpty(results.CardNumber))
+                            bday = (bm.PadLeft(2, '0')) + "/" + (bd.PadLeft(2, '0'));
+                        }
+
+                        var urlInfo = new ExternalSignup()
+                        {
+                            CardNumber = cardNum,
+                            ProgramId = tgtProgramId,
+                            Email = email,
+                            FirstName = firstN,
+                            LastName = lastN,
+                            Address = addr1,
+                            City = city,
+                            State = state,
+                            Zip = zip,
+                            PhoneNumber = phoneNumber,
+                            Birthday = bday,
+                            AcceptsEmails = "N",
+                            AcceptsTexts = "N"
+                        };
+                        var result = string.IsNullOrEmpty(cardNum)
+                            ? await SharedClient.GenerateCardSignup(urlInfo).ConfigureAwait(false)
+                            : await SharedClient.RegisterCardSignup(urlInfo).ConfigureAwait(false);
+                        if (result == null || result.Rows.Count == 0)
+                        {
+                            valid = false;
+                            failMessage = "Failed to Register\nPlease Contact Customer Support";
+                        }
+                        else
+                        {
+                            DataRow oneRow = result.Rows[0];
+                            if (oneRow["error_message"].ToString().ToUpper() == "SUCCESS")
                             {
-                                Succeeded(results, oneRow, tgtProgramId);
+                                var results = SharedClient.ValidatePostGresCredentials(
+                                    new ValidateCardRequest()
+                                    {
+                                        CardNumber = oneRow["card_num"].ToString(),
+                                        LastName = lastN
+                                    }).GetAwaiter().GetResult();
+                                if (results != null && !string.IsNullOrEmpty(results.CardNumber))
+                                {
+                                    Succeeded(results, oneRow, tgtProgramId);
+                                }
+                                else
+                                {
+                                    valid = false;
+                                    failMessage = "Registration Failed, Contact Support";
+                                }
                             }
                             else
                             {
                                 valid = false;
-                                failMessage = "Registration Failed, Contact Support";
+                                failMessage = oneRow["error_message"].ToString();
                             }
                         }
-                        else
-                        {
-                            valid = false;
-                            failMessage = oneRow["error_message"].ToString();
-                        }
                     }
-                }
 
-                if (!valid)
-                {
-                    FailedRegister();
-                }
-            });
+                    if (!valid)
+                    {
+                        FailedRegister();
+                    }
+                });
+            }
+            catch
+            {
+                failMessage = "Registration Failed, Contact Support";
+                FailedRegister();
+            }
 
 
         }

@@ -25,6 +25,7 @@ namespace TemplateApp
         DateTimePickerManager EndDateManager;
         RecyclerView transactionHistoryList;
         System.Collections.Generic.List<Transaction> transactions;
+        int transactionLoads;
 
         private DateTime DefaultEndDate
         {
@@ -76,21 +77,25 @@ namespace TemplateApp
 
         /// <summary>
         /// Before the pickers exist, the default range is used. After that, the pickers' current
-        /// dates are used. ConfigureAwait(false) means the caller must return to the UI thread
-        /// before touching views.
+        /// dates are used. The result is kept only if no later reload has started meanwhile, so an
+        /// older range cannot overwrite a newer one. ConfigureAwait(false) means the caller must
+        /// return to the UI thread before touching views.
         /// </summary>
         private async Task LoadTransactionData()
         {
+            int load = transactionLoads;
+            System.Collections.Generic.List<Transaction> loaded;
             if (StartDateManager == null)
             {
                 // GetDataForActivity can run before LoadActivityContent has created the pickers,
                 // which is why this null branch exists.
-                transactions = await SharedClient.GetTransactionHistory(DefaultStartDate, DefaultEndDate).ConfigureAwait(false);
+                loaded = await SharedClient.GetTransactionHistory(DefaultStartDate, DefaultEndDate).ConfigureAwait(false);
             }
             else
             {
-                transactions = await SharedClient.GetTransactionHistory(StartDateManager.dateTime, EndDateManager.dateTime).ConfigureAwait(false);
+                loaded = await SharedClient.GetTransactionHistory(StartDateManager.dateTime, EndDateManager.dateTime).ConfigureAwait(false);
             }
+            if (load == transactionLoads) transactions = loaded;
         }
 
         private void ShowLoadingView()
@@ -158,30 +163,44 @@ namespace TemplateApp
 
         /// <summary>
         /// Runs when either picker's dialog is dismissed. It tightens the bounds, shows the
-        /// spinner, reloads off the UI thread, then returns to the UI thread to rebuild the list.
+        /// spinner, reloads off the UI thread, then returns to the UI thread to rebuild the list,
+        /// unless a later reload has started. A failed reload shows the no-internet dialog instead,
+        /// which reloads again once it closes.
         /// </summary>
         public void UpdateDateConstraints_EventHandler(object sender, EventArgs e)
         {
             UpdateDateConstraints();
             ShowLoadingView();
+            int load = ++transactionLoads;
             Task.Run(async () =>
             {
-                await LoadTransactionData().ConfigureAwait(false);
+                try
+                {
+                    await LoadTransactionData().ConfigureAwait(false);
+                }
+                catch
+                {
+                    RunOnUiThread(() =>
+                    {
+                        if (load == transactionLoads) ShowNoInternetDialog(UpdateDateConstraints_EventHandler);
+                    });
+                    return;
+                }
                 RunOnUiThread(() =>
                 {
-                    ShowUpdatedTransactions();
+                    if (load == transactionLoads) ShowUpdatedTransactions();
                 });
             });
         }
 
         /// <summary>
         /// The start date may be no later than the end date. The end date must be at least 24 hours
-        /// after the start date.
+        /// after the start date, but not past the end picker's maximum, which then is its minimum.
         /// </summary>
         public void UpdateDateConstraints()
         {
             StartDateManager.maxDate = EndDateManager.dateTime;
-            EndDateManager.minDate = StartDateManager.dateTime + new TimeSpan(24, 0, 0);
+            EndDateManager.minDate = StartDateManager.dateTime + new TimeSpan(24, 0, 0) < EndDateManager.maxDate ? StartDateManager.dateTime + new TimeSpan(24, 0, 0) : EndDateManager.maxDate;
         }
 
 

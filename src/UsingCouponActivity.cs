@@ -22,6 +22,7 @@ namespace TemplateApp
     {
         private Coupon coupon;
         Android.Graphics.Bitmap barcodeBitmap;
+        CouponTimer timer;
 
         /// <summary>
         /// Counts down once per interval and updates the m:ss text. When finished, it shows 0:00
@@ -31,6 +32,7 @@ namespace TemplateApp
         {
             public TextView timerTextView { get; set; }
             public LinearLayout barcodeLayout { get; set; }
+            public bool finished { get; private set; }
 
             public CouponTimer(int millisInFuture, long countDownInterval) : base(millisInFuture, countDownInterval) { }
             public override void OnTick(long millisUntilFinished)
@@ -48,12 +50,16 @@ namespace TemplateApp
                 timerTextView.Text = "0:00";
                 timerTextView.Invalidate();
                 barcodeLayout.Visibility = Android.Views.ViewStates.Gone;
+                finished = true;
                 this.Dispose();
             }
         }
 
         protected override void OnDestroy()
         {
+            // A countdown still running stops with the screen, so it no longer holds the views. A
+            // finished one has already disposed itself.
+            if (timer != null && !timer.finished) timer.Cancel();
             barcodeBitmap?.Dispose();
             base.OnDestroy();
         }
@@ -102,7 +108,7 @@ namespace TemplateApp
             // practice the barcode is never hidden.
             if (couponTime == 0d) couponTime = Int32.MaxValue;
 
-            var timer = new CouponTimer(couponTime, 1000)
+            timer = new CouponTimer(couponTime, 1000)
             {
                 timerTextView = FindViewById<TextView>(Resource.Id.Coupon_TimerText),
                 barcodeLayout = FindViewById<LinearLayout>(Resource.Id.Coupon_BarcodeLayout)

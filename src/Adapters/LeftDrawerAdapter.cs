@@ -44,31 +44,32 @@ namespace TemplateApp.Adapters
         public override View GetView(int position, View convertView, ViewGroup parent)
         {
             View row = convertView;
-            // Padding and border are set only when a row is first inflated, so a recycled row
-            // keeps the edge padding of the position it was created for.
+            // Padding and border are set for the row's position each time, so a recycled row takes
+            // the edge padding of its new position.
             if (row == null)
             {
                 row = _context.LayoutInflater.Inflate(Resource.Layout.left_drawer_item, null).AdjustForScreen();
-
-                if(LoadedData.ShowBorderAroundGradient)
-                {
-                    // Converts dp to px with the app scale, e.g. 2 dp × ratio 1.0 × density 3 = 6
-                    // px.
-                    int px1 = Convert.ToInt32(2 * LoadedData.ScaleAdjustmentRatio * APP.Application.Context.Resources.DisplayMetrics.Density);
-                    // The first row gets a 4 dp top edge and the last row a 4 dp bottom edge, so
-                    // the outer border is as thick as the side borders plus the inner gaps, which
-                    // are 2 dp on each side of a neighbour.
-                    int px2 = Convert.ToInt32((position > 0 ? 2 : 4) * LoadedData.ScaleAdjustmentRatio * APP.Application.Context.Resources.DisplayMetrics.Density);
-                    int px3 = Convert.ToInt32(2 * LoadedData.ScaleAdjustmentRatio * APP.Application.Context.Resources.DisplayMetrics.Density);
-                    int px4 = Convert.ToInt32((position < _items.Count - 1 ? 2 : 4) * LoadedData.ScaleAdjustmentRatio * APP.Application.Context.Resources.DisplayMetrics.Density);
-                    row.FindViewById(Resource.Id.left_drawer_item).SetPadding(px1, px2, px3, px4);
-                    // The black background shows through the padding as the border around each
-                    // gradient cell.
-                    row.FindViewById(Resource.Id.left_drawer_item).SetBackgroundColor(Color.Black);
-                }
-
-                row.Invalidate();
             }
+
+            if(LoadedData.ShowBorderAroundGradient)
+            {
+                // Converts dp to px with the app scale, e.g. 2 dp × ratio 1.0 × density 3 = 6
+                // px.
+                int px1 = Convert.ToInt32(2 * LoadedData.ScaleAdjustmentRatio * APP.Application.Context.Resources.DisplayMetrics.Density);
+                // The first row gets a 4 dp top edge and the last row a 4 dp bottom edge, so
+                // the outer border is as thick as the side borders plus the inner gaps, which
+                // are 2 dp on each side of a neighbour.
+                int px2 = Convert.ToInt32((position > 0 ? 2 : 4) * LoadedData.ScaleAdjustmentRatio * APP.Application.Context.Resources.DisplayMetrics.Density);
+                int px3 = Convert.ToInt32(2 * LoadedData.ScaleAdjustmentRatio * APP.Application.Context.Resources.DisplayMetrics.Density);
+                int px4 = Convert.ToInt32((position < _items.Count - 1 ? 2 : 4) * LoadedData.ScaleAdjustmentRatio * APP.Application.Context.Resources.DisplayMetrics.Density);
+                row.FindViewById(Resource.Id.left_drawer_item).SetPadding(px1, px2, px3, px4);
+                // The black background shows through the padding as the border around each
+                // gradient cell.
+                row.FindViewById(Resource.Id.left_drawer_item).SetBackgroundColor(Color.Black);
+            }
+
+            row.Invalidate();
+
             TextView c = (TextView)row.FindViewById(Resource.Id.TextView);
             string contentText = _items[position];
             if (SHOW_OPTIONS_IN_ALL_CAPS)

@@ -50,11 +50,16 @@ namespace TemplateApp.Classes
             base.OnCreate(savedInstanceState);
         }
         /// <summary>
-        /// The dialog is disposed before the activity is torn down, so a dialog left open does not
-        /// outlive the screen.
+        /// A dialog left open is dismissed, without its retry handler, and disposed before the
+        /// activity is torn down, so it does not outlive the screen.
         /// </summary>
         protected override void OnDestroy()
         {
+           if (NoInternetDiag != null && NoInternetDiag.IsShowing)
+           {
+               NoInternetDiag.DismissEvent -= NoInternetRefresh;
+               NoInternetDiag.Dismiss();
+           }
            NoInternetDiag?.Dispose();
         
             base.OnDestroy();
@@ -105,6 +110,7 @@ namespace TemplateApp.Classes
         }
 
         Dialog NoInternetDiag { get; set; }
+        EventHandler NoInternetRefresh { get; set; }
 
         /// <summary>
         /// refreshFunction runs on every dismissal, including the confirm button, so the screen
@@ -123,12 +129,15 @@ namespace TemplateApp.Classes
                 layout.FindViewById<PatronButton>(Resource.Id.Btn_Confirm_Button).Click += delegate
                 {
                     // The dialog is dismissed before it is disposed, so DismissEvent still fires.
+                    // It is then forgotten, so OnDestroy does not touch the disposed dialog.
                     NoInternetDiag?.Dismiss();
                     ((Java.Lang.Object)NoInternetDiag)?.Dispose();
+                    NoInternetDiag = null;
                 };
                 layout.FindViewById<PatronButton>(Resource.Id.Btn_Confirm_Button).SetEnabled(true);
                 // Attach the handler before Show so that a dismissal cannot be missed.
                 NoInternetDiag.DismissEvent += refreshFunction;
+                NoInternetRefresh = refreshFunction;
                 NoInternetDiag.Show();
             }
         }

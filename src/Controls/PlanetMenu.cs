@@ -10,13 +10,13 @@ namespace TemplateApp.Controls
 {
     /// <summary>
     /// Draws one center planet button with moon buttons around it, and routes touches to them.
-    /// Subclasses must set centerButton; draw and touch also expect moonButtons to be non-null.
+    /// Subclasses must set centerButton; moonButtons starts empty until the menu's moons are set.
     /// </summary>
     public class PlanetMenu : View
     {
         protected PlanetButton centerButton;
 
-        public MoonButton[] moonButtons;
+        public MoonButton[] moonButtons = new MoonButton[0];
 
         public enum PlanetMenuGravity
         {

@@ -34,22 +34,33 @@ namespace TemplateApp.Controls
 
             // An empty array, not null, so the base loops over moons run safely.
             moonButtons = new MoonButton[0];
-
-            AutoRefresh.OnRefresh += RefreshPointsTotal;
         }
 
         /// <summary>
-        /// The static event holds a reference to this view, so this finalizer cannot run while the
-        /// view is still subscribed.
+        /// The static event holds a reference to this view, so the view subscribes only while it is
+        /// in a window, and this finalizer cannot run while the view is still subscribed.
         /// </summary>
         ~PointDisplayPlanetMenu()
         {
             AutoRefresh.OnRefresh -= RefreshPointsTotal;
         }
 
+        protected override void OnAttachedToWindow()
+        {
+            base.OnAttachedToWindow();
+            AutoRefresh.OnRefresh += RefreshPointsTotal;
+        }
+
+        protected override void OnDetachedFromWindow()
+        {
+            AutoRefresh.OnRefresh -= RefreshPointsTotal;
+            base.OnDetachedFromWindow();
+        }
+
+        // The refresh pass may run on a pool thread, so the redraw is posted to the UI thread.
         async System.Threading.Tasks.Task RefreshPointsTotal()
         {
-            Invalidate();
+            PostInvalidate();
         }
 
         public void InvalidateEventResponder(object sender, EventArgs e)

@@ -49,9 +49,20 @@ namespace TemplateApp.Controls
         {
 			centerButton = new PointsPlanet(Resources, this);
 			gravity = PlanetMenuGravity.CENTER;
-			// The static event keeps this view alive until unsubscribed, so the finalizer does not
-			// run while it is subscribed.
+		}
+
+		// The static event keeps this view alive while subscribed, so the view subscribes only
+		// while it is in a window and a removed or discarded menu can be collected.
+		protected override void OnAttachedToWindow()
+		{
+			base.OnAttachedToWindow();
 			AutoRefresh.OnRefresh += RefreshPointsTotal;
+		}
+
+		protected override void OnDetachedFromWindow()
+		{
+			AutoRefresh.OnRefresh -= RefreshPointsTotal;
+			base.OnDetachedFromWindow();
 		}
 
 		protected override List<double> GenerateMoonAngles()
@@ -149,9 +160,10 @@ namespace TemplateApp.Controls
 			}
         }
 
+		// The refresh pass may run on a pool thread, so the redraw is posted to the UI thread.
 		async System.Threading.Tasks.Task RefreshPointsTotal()
 		{
-            Invalidate();
+            PostInvalidate();
 		}
 
 		public void InvalidateEventResponder(object sender, EventArgs e)

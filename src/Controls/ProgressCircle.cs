@@ -90,10 +90,10 @@ namespace TemplateApp.Controls
             int top, bottom;
             if (hasBorder)
             {
-                // With a border the arc is inset vertically to 7.5%–92.5% of the height, while its
-                // width stays the full diameter.
-                top = Convert.ToInt32(canvas.Height * 0.075);
-                bottom = Convert.ToInt32(canvas.Height * 0.925);
+                // With a border the arc is inset vertically to 7.5%–92.5% of the circle's height,
+                // below any banner strip, while its width stays the full diameter.
+                top = Convert.ToInt32(minor + (canvas.Height - minor) * 0.075);
+                bottom = Convert.ToInt32(minor + (canvas.Height - minor) * 0.925);
             }
             else
             {
@@ -136,7 +136,7 @@ namespace TemplateApp.Controls
                 {
                     try
                     {
-                        newscale = Convert.ToSingle(LoadedData.configAttributes["Club Image Scale"]);
+                        newscale = Convert.ToSingle(LoadedData.configAttributes["Club Image Scale"], System.Globalization.CultureInfo.InvariantCulture);
                     }
                     catch { }
                 }

@@ -65,7 +65,8 @@ namespace TemplateApp.Controls
                     }
                     // A border insets the fill by 10% of the height on every side. For example,
                     // width 400, height 100 and progress 0.5 fill x 10 to 185 and y 10 to 80.
-                    canvas.DrawRect(left + hborder, top + hborder, left + (right * progress) - hborder, (top + bottom) - hborder, paint2);
+                    // Progress above 1 fills the bar and no further.
+                    canvas.DrawRect(left + hborder, top + hborder, left + (right * System.Math.Min(progress, 1f)) - hborder, (top + bottom) - hborder, paint2);
                 }
             }
         }

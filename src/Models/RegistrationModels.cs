@@ -64,10 +64,6 @@ namespace TemplateApp.Models
     public class Deal : Promotion
     {
         public int PointCost { get; set; }
-        public int PromotionTypeId { get; set; }
-        public string PromotionTypeDescription { get; set; }
-        public int CouponTypeXID { get; set; }
-        public string CouponDescription { get; set; }
     }
 
     /// <summary>
@@ -75,12 +71,6 @@ namespace TemplateApp.Models
     /// </summary>
     public class Coupon : Promotion
     {
-        public int CouponTypeXID { get; set; }
-       
-        public string CouponDescription { get; set; }
-        public int PromotionTypeId { get; set; }
-        public string PromotionTypeDescription { get; set; }
-
         /// <summary>
         /// Maps the coupon type to a label. For example, 5 gives "Limit 1 Per Day", while both 6
         /// and 8 give "No Limit".

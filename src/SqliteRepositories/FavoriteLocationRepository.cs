@@ -63,11 +63,11 @@ namespace TemplateApp.SqliteRepositories
 
         public static FavoriteLocation GetFavoriteLocation(int locationId)
         {
-            // Get throws when no row matches; the catch turns that, and any other failure, into
-            // null.
+            // Only a row of the current account matches, as in GetFavoriteLocations. Get throws
+            // when no row matches; the catch turns that, and any other failure, into null.
             try
             {
-                var result = me.db.Get<FavoriteLocation>(p => p.locationId == locationId);
+                var result = me.db.Get<FavoriteLocation>(p => p.locationId == locationId && p.accountId == StaticUtilities.StaticAccountIdInt);
                 return result;
             }
             catch

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using TemplateApp.Models;
@@ -67,12 +68,12 @@ namespace TemplateApp.Utilities
             LoadedData.TopicBase = LoadConfigAttribute("Topic Base", defaultValue: "");
             LoadedData.FeedbackEmail = LoadConfigAttribute("Feedback Email", defaultValue: "support@loyalty-app.example");
             LoadedData.ShowNewVersionPopup = LoadConfigAttributeBool("Show New Version Popup", defaultValue: true);
-            // Convert.ToSingle parses with the current culture and throws on text it can't read.
-            // An exception here stops unpacking partway.
-            LoadedData.ClubCircleImageScale = Convert.ToSingle(LoadConfigAttribute("Club Image Scale", defaultValue: "0.8"));
+            // Convert.ToSingle parses with the invariant culture, as the values are written with a
+            // dot, and throws on text it can't read. An exception here stops unpacking partway.
+            LoadedData.ClubCircleImageScale = Convert.ToSingle(LoadConfigAttribute("Club Image Scale", defaultValue: "0.8"), CultureInfo.InvariantCulture);
             LoadedData.ExternalLinkUrl = LoadConfigAttribute("ExternalLink URL", defaultValue: "");
-            LoadedData.MapMinimumZoomLevel = Convert.ToSingle(LoadConfigAttribute("Map Minimum Zoom Level", defaultValue: "2.0"));
-            LoadedData.MapMaximumZoomLevel = Convert.ToSingle(LoadConfigAttribute("Map Maximum Zoom Level", defaultValue: "18.0"));
+            LoadedData.MapMinimumZoomLevel = Convert.ToSingle(LoadConfigAttribute("Map Minimum Zoom Level", defaultValue: "2.0"), CultureInfo.InvariantCulture);
+            LoadedData.MapMaximumZoomLevel = Convert.ToSingle(LoadConfigAttribute("Map Maximum Zoom Level", defaultValue: "18.0"), CultureInfo.InvariantCulture);
             LoadedData.CardPrefix = LoadConfigAttribute("Card Prefix", defaultValue: "63632602999");
 
             // One length per line, so "16\n18" gives { 16, 18 }. A blank or non-numeric line

@@ -127,10 +127,10 @@ namespace TemplateApp.Utilities
                 }
                 if (curr is TextView tv)
                 {
-                    // TextSize is in pixels, and the text is set back in pixels scaled by the
-                    // ratio; the division by density also shrinks it. For example, 48px at ratio
-                    // 1.5 and density 3 becomes 24px.
-                    tv.SetTextSize(ComplexUnitType.Px, tv.TextSize * LoadedData.ScaleAdjustmentRatio / Android.App.Application.Context.Resources.DisplayMetrics.Density);
+                    // TextSize is in pixels; divided by density it is set back in dp, so the text
+                    // is scaled by the ratio alone. For example, 48px at ratio 1.5 and density 3
+                    // becomes 72px.
+                    tv.SetTextSize(ComplexUnitType.Dip, tv.TextSize * LoadedData.ScaleAdjustmentRatio / Android.App.Application.Context.Resources.DisplayMetrics.Density);
                 }
                 if (curr is ViewGroup group)
                 {

@@ -62,9 +62,9 @@ namespace TemplateApp.Utilities
             {
                 valid = false;
                 failMessage = "Card Number must be a Number";                
+                return;
             }
-            // Blocks the calling thread on a network call, and still runs even when the card
-            // number is not numeric.
+            // Blocks the calling thread on a network call.
             tgtProgramId = SharedClient.SelectProgramIdByCardNumber(cardNumber).GetAwaiter().GetResult();
             if (tgtProgramId != StaticUtilities.StaticProgramIdInt)
             {
@@ -149,16 +149,15 @@ namespace TemplateApp.Utilities
                             failMessage = "Invalid Birth Day";
                         }
                         break;
-                    // February allows at most 28 days, so the 29th is rejected even in leap years.
+                    // A birth date has no year, so February allows the 29th.
                     case 2:
-                        if (Convert.ToInt32(birthDay) > 28)
+                        if (Convert.ToInt32(birthDay) > 29)
                         {                            
                             valid = false;
                             failMessage = "Invalid Birth Day";
                         }
                         break;
-                    // Any other month, including 0, is held to 30 days. Days of 0 are not rejected
-                    // anywhere.
+                    // Any other month is held to 30 days.
                     default:
                         if (Convert.ToInt32(birthDay) > 30)
                         {                            
@@ -187,8 +186,9 @@ namespace TemplateApp.Utilities
                     failMessage = "Birth Day must be a Number";                    
                 }
                 // A non-numeric day also fails this length check if it is longer than two
-                // characters, and the length message then overwrites the number message.
-                if (birthDay.Length > 2)
+                // characters, and the length message then overwrites the number message. A day
+                // of 0 is rejected the same way.
+                if (birthDay.Length > 2 || (StaticUtilities.IsNumeric(birthDay) && Convert.ToInt32(birthDay) < 1))
                 {                    
                     valid = false;
                     failMessage = "Invalid Birth Day";                    
@@ -215,8 +215,8 @@ namespace TemplateApp.Utilities
                     failMessage = "Birth Month must be a Number";                    
                     return;
                 }
-                // Zero passes this check; only values above 12 are rejected.
-                if (Convert.ToInt32(birthMonth) > 12)
+                // Only 1 to 12 pass this check.
+                if (Convert.ToInt32(birthMonth) < 1 || Convert.ToInt32(birthMonth) > 12)
                 {
                     valid = false;
                     failMessage = "Invalid Birth Month";                                        

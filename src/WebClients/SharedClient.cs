@@ -122,8 +122,8 @@ namespace TemplateApp.WebClients
 						}
 
 
-						//we need to add the last one
-						results.Add(currentPlanet, currentMoons.ToArray());
+						//we need to add the last one, unless its planet already has a group
+						results.TryAdd(currentPlanet, currentMoons.ToArray());
 
 						//we need to set the excluded planets
 						LoadedData.excludedPlanets = excluded.ToArray();
@@ -322,8 +322,8 @@ namespace TemplateApp.WebClients
         public static async Task<int> RegisterDevice(string fcmToken, string internalId)
 		{
 
-			// Any failure gives -1, which the summary above also uses to mean the account does not
-			// exist.
+			// A failure is logged and thrown on, so the caller does not take it for the -1 of an
+			// account that does not exist.
 			try
 			{
 				// DeviceType 2 is sent the same way in UpdateDeviceInfo. Keep the two values the
@@ -351,7 +351,7 @@ namespace TemplateApp.WebClients
 				{
 					Console.WriteLine(ex);
 				}
-				return -1;
+				throw;
 			}
 
 
@@ -387,9 +387,8 @@ namespace TemplateApp.WebClients
         #endregion
 
         /// <summary>
-        /// Any error gives an empty dictionary, including a duplicate attribute_name, because Add
-        /// throws on a duplicate key. The direct string casts also throw if a value is DBNull, and
-        /// that also ends in the empty result.
+        /// Any error gives an empty dictionary. A row whose value is DBNull is left out, so its
+        /// default is used, and of a duplicate attribute_name the first row is kept.
         /// </summary>
         public static async Task<Dictionary<string, string>> GetConfigAttributes()
         {
@@ -408,7 +407,7 @@ namespace TemplateApp.WebClients
 
                     foreach (DataRow dr in dt.Rows)
                     {
-                        dictionary.Add((string)dr["attribute_name"], (string)dr["value"]);
+                        if (dr["value"] is string value) dictionary.TryAdd((string)dr["attribute_name"], value);
                     }
 
                     return dictionary;
@@ -990,10 +989,9 @@ namespace TemplateApp.WebClients
 
         #region "Email Methods"
         /// <summary>
-        /// This is async void, so callers cannot await it or see its outcome. Every error is
-        /// swallowed, and the response is never read.
+        /// Gives whether the server took the email. Every error is swallowed and gives false.
         /// </summary>
-        public static async void InsertEmail(Email emailModel)
+        public static async Task<bool> InsertEmail(Email emailModel)
         {
             try
             {
@@ -1001,10 +999,12 @@ namespace TemplateApp.WebClients
                 using (HttpRequestMessage requestMessage = Http.GeneratePostRequestMessage(url, emailModel, ref client))
                 using (HttpResponseMessage responseMessage = await client.SendAsync(requestMessage).ConfigureAwait(false))
                 {
+                    return responseMessage.IsSuccessStatusCode;
                 }
             }
             catch
             {
+                return false;
             }
         }
 
@@ -1066,8 +1066,9 @@ namespace TemplateApp.WebClients
                             DataTable table = Encryption.DecryptResponse<System.Data.DataTable>(responseMessage).GetAwaiter().GetResult();
                             if (table.Rows.Count > 0)
                             {
-                                //Assign a min date
-                                var maxDate = DateTime.MinValue;
+                                // Start from the last check date, so rows whose date cannot
+                                // be read never move it back.
+                                var maxDate = dtLastCheckDate;
 
                                 foreach (DataRow row in table.Rows)
                                 {
@@ -1083,9 +1084,8 @@ namespace TemplateApp.WebClients
                                     }
 
                                     // If sent_date cannot be parsed, the message gets the current
-                                    // time as its date. But the DateTime.Parse further down still
-                                    // throws for that row, which ends the loop, and the check date
-                                    // is not saved.
+                                    // time as its date, and the TryParse further down leaves that
+                                    // row out of the newest sent date.
                                     var sentDate = DateTime.Now;
 
                                     try
@@ -1117,7 +1117,7 @@ namespace TemplateApp.WebClients
                                     // second after it so the newest message is not fetched again.
                                     // Example: newest 10:00:00 saves 10:00:01. Any message sent in
                                     // that same second and not yet returned is skipped.
-                                    DateTime rowDateTime = DateTime.Parse(row.GetValueAsString("sent_date"));
+                                    DateTime.TryParse(row.GetValueAsString("sent_date"), out DateTime rowDateTime);
 
                                     if (maxDate < rowDateTime)
                                     {
@@ -1260,7 +1260,9 @@ namespace TemplateApp.WebClients
 
             using (HttpRequestMessage requestMessage = Http.GeneratePostRequestMessage(_secureWebApiUrl + "MobileApp/SelectTalrizoRdcById", rdc_id, ref client))
                 {
-                DataTable dtTalrizoOdaRdc = await Encryption.DecryptResponse<DataTable>(await client.SendAsync(requestMessage).ConfigureAwait(false)).ConfigureAwait(false);
+                DataTable dtTalrizoOdaRdc;
+                using (HttpResponseMessage responseMessage = await client.SendAsync(requestMessage).ConfigureAwait(false))
+                    dtTalrizoOdaRdc = await Encryption.DecryptResponse<DataTable>(responseMessage).ConfigureAwait(false);
                 talrizoOdaRdc = new TalrizoOdaRdc();
                     DataRow drTalrizoOdaRdc = dtTalrizoOdaRdc.Rows[0];
                     talrizoOdaRdc.talrizo_rdc_id = Convert.ToInt32(drTalrizoOdaRdc["talrizo_rdc_id"]);
@@ -1279,10 +1281,9 @@ namespace TemplateApp.WebClients
                     talrizoOdaRdc.oauth_token_prod_expiration = Convert.ToDateTime(drTalrizoOdaRdc["oauth_token_prod_expiration"]);
 
                 // When no sole id is set, the eaiv flag read from the rdc row is replaced by the
-                // account's own flag if that account row exists. This call blocks on an async call
-                // inside an async method.
+                // account's own flag if that account row exists.
                 if(string.IsNullOrEmpty(LoadedData.TalrizoSoleOdaId)){
-                    DataTable dtTargetFuel = SelectAccountIDByAccountID(StaticUtilities.StaticAccountIdString).GetAwaiter().GetResult();
+                    DataTable dtTargetFuel = await SelectAccountIDByAccountID(StaticUtilities.StaticAccountIdString).ConfigureAwait(false);
 
                     if (dtTargetFuel != null && dtTargetFuel.Rows.Count > 0)
                     {
@@ -1301,7 +1302,8 @@ namespace TemplateApp.WebClients
         public static async Task<DataTable> SelectAccountIDByAccountID(string accountId)
         {
             using (HttpRequestMessage requestMessage = Http.GeneratePostRequestMessage(_secureWebApiUrl + "MobileApp/SelectAccountIDByAccountID", accountId, ref client))
-                return await Encryption.DecryptResponse<DataTable>(await client.SendAsync(requestMessage).ConfigureAwait(false)).ConfigureAwait(false);
+                using (HttpResponseMessage responseMessage = await client.SendAsync(requestMessage).ConfigureAwait(false))
+                return await Encryption.DecryptResponse<DataTable>(responseMessage).ConfigureAwait(false);
         }
 
         /// <summary>
@@ -1312,7 +1314,8 @@ namespace TemplateApp.WebClients
         public static async Task<DataTable> SelectTalrizoEAIVCustByModel(TalrizoEAIVCust requestTalrizoEAIVCust)
         {
             using (HttpRequestMessage requestMessage = Http.GeneratePostRequestMessage(_secureWebApiUrl + "MobileApp/SelectTalrizoEAIVCustByModel", requestTalrizoEAIVCust, ref client))
-                return await Encryption.DecryptResponse<DataTable>(await client.SendAsync(requestMessage).ConfigureAwait(false)).ConfigureAwait(false);
+                using (HttpResponseMessage responseMessage = await client.SendAsync(requestMessage).ConfigureAwait(false))
+                return await Encryption.DecryptResponse<DataTable>(responseMessage).ConfigureAwait(false);
         }
 
         /// <summary>
@@ -1323,7 +1326,8 @@ namespace TemplateApp.WebClients
         public static async Task<int> UpdateTalrizoEAIVCustByModel(TalrizoEAIVCust talrizoEAIVCust)
         {
             using (HttpRequestMessage requestMessage = Http.GeneratePostRequestMessage(_secureWebApiUrl + "MobileApp/UpdateTalrizoEAIVCustByModel", talrizoEAIVCust, ref client))
-                return await Encryption.DecryptResponse<int>(await client.SendAsync(requestMessage).ConfigureAwait(false)).ConfigureAwait(false);
+                using (HttpResponseMessage responseMessage = await client.SendAsync(requestMessage).ConfigureAwait(false))
+                return await Encryption.DecryptResponse<int>(responseMessage).ConfigureAwait(false);
         }
 
 
@@ -1338,7 +1342,8 @@ namespace TemplateApp.WebClients
         public static async Task<int> UpdateDigitalDataReportingInformation(DigitalDataReportingInfo digitalDataReportingInfo)
         {
             using (HttpRequestMessage requestMessage = Http.GeneratePostRequestMessage(_baseUrl + "Data/UpdateDigitalDataReportingInformation", digitalDataReportingInfo, ref client))
-                return await Encryption.DecryptResponse<int>(await client.SendAsync(requestMessage).ConfigureAwait(false)).ConfigureAwait(false);
+                using (HttpResponseMessage responseMessage = await client.SendAsync(requestMessage).ConfigureAwait(false))
+                return await Encryption.DecryptResponse<int>(responseMessage).ConfigureAwait(false);
         }
         #endregion
 
@@ -1351,7 +1356,8 @@ namespace TemplateApp.WebClients
         public static async Task<DataTable> SelectCyrotorAgeVerificationCustByModel(CyrotorAgeVerificationCust requestCyrotorAgeVerificationCust)
         {
             using (HttpRequestMessage requestMessage = Http.GeneratePostRequestMessage(_secureWebApiUrl + "MobileApp/SelectCyrotorAgeVerificationCustByModel", requestCyrotorAgeVerificationCust, ref client))
-                return await Encryption.DecryptResponse<DataTable>(await client.SendAsync(requestMessage).ConfigureAwait(false)).ConfigureAwait(false);
+                using (HttpResponseMessage responseMessage = await client.SendAsync(requestMessage).ConfigureAwait(false))
+                return await Encryption.DecryptResponse<DataTable>(responseMessage).ConfigureAwait(false);
         }
 
         /// <summary>
@@ -1362,7 +1368,8 @@ namespace TemplateApp.WebClients
         public static async Task<int> UpdateCyrotorAgeVerificationCustByModel(CyrotorAgeVerificationCust cyrotorAgeVerificationCust)
         {
             using (HttpRequestMessage requestMessage = Http.GeneratePostRequestMessage(_secureWebApiUrl + "MobileApp/UpdateCyrotorAgeVerificationCustByModel", cyrotorAgeVerificationCust, ref client))
-                return await Encryption.DecryptResponse<int>(await client.SendAsync(requestMessage).ConfigureAwait(false)).ConfigureAwait(false);
+                using (HttpResponseMessage responseMessage = await client.SendAsync(requestMessage).ConfigureAwait(false))
+                return await Encryption.DecryptResponse<int>(responseMessage).ConfigureAwait(false);
         }
 
         #endregion

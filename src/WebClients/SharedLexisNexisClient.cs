@@ -32,13 +32,17 @@ namespace TemplateApp.WebClients
         static readonly string _instantVerifySsn4Policy = "instant_verify_SSN4";
         static readonly string _instantIdQandAPolicy = "authquiz";
         /// <summary>
-        /// Reset then add keeps the Accept header at exactly one JSON entry; calling it before each
-        /// send means repeated calls never pile up duplicate values.
+        /// Reset then add keeps the Accept header at exactly one JSON entry. Only the first call
+        /// changes the shared headers, under a lock, so calls running at once only read them.
         /// </summary>
         static void SetDefaultHeaders()
         {
-            client.DefaultRequestHeaders.Accept.Clear();
-            client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
+            lock (client)
+            {
+                if (client.DefaultRequestHeaders.Accept.Count == 1) return;
+                client.DefaultRequestHeaders.Accept.Clear();
+                client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
+            }
         }
         /// <summary>
         /// Test-mode basic check: sandbox credentials with the instant_verify policy, posted to the

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
 using Android.App;
 using Android.Content.Res;
 using Android.OS;
@@ -251,7 +253,8 @@ namespace TemplateApp.Tests
         [Fact]
         public void ATokenAboutToExpireIsFetchedAgainBeforeTheOffersSiteOpens()
         {
-            Run(data => data.Rdcs[0].TokenLifetimeMinutes = 1, () =>
+            // An earlier fetch may have left a long-lived token; it is dropped so that the next is short-lived.
+            Run(data => { data.Rdcs[0].TokenLifetimeMinutes = 1; data.Rdcs[0].OauthTokenProd = null; }, () =>
             {
                 OpenPlanet();
                 string shownToken = ServerHost.Data.Rdcs[0].OauthTokenProd;
@@ -320,6 +323,7 @@ namespace TemplateApp.Tests
                         DeviceHost.Pick(DeviceHost.RequireView("spinner"), 1);
                         continue;
                     }
+                    Assert.True(((Button)DeviceHost.RequireView("btnAgeVerifyTwoSubmit")).Clickable);
                     string[] values = step[1].Split(',');
                     for (int i = 0; i < values.Length; i++)
                     {
@@ -375,6 +379,8 @@ namespace TemplateApp.Tests
         [InlineData(false, "young", "Date of Birth is less than 21 years old")]
         [InlineData(false, "21/", null)]
         [InlineData(false, "21", null)]
+        [InlineData(false, "04/31/1990", "Birth Date has invalid day")]
+        [InlineData(false, "02301990", "Date of Birth has invalid day")]
         [InlineData(true, "02/30/1990", "Birth Date has invalid day")]
         [InlineData(true, "02291990", "Date of Birth has invalid day")]
         [InlineData(true, "02/29/1988", null)]
@@ -567,6 +573,84 @@ namespace TemplateApp.Tests
                 }
                 Expect(MobileUrl + "/?lexid=1000000002&loyaltyid=636326029990020025", () => LastIntent);
                 Assert.Equal(1, ServerHost.Data.CyrotorRecords.Count);
+
+                if (signedIn)
+                {
+                    // Back on the form, a submit checks the fields.
+                    int crashes = DeviceHost.Crashes.Count;
+                    FillSecond("Robert");
+                    Assert.Equal(crashes, DeviceHost.Crashes.Count);
+                    Assert.Contains("Last 4 SSN is required", Text("TextViewAgeVerifyName"));
+                }
+            });
+        }
+
+        [Fact]
+        public void ConsentUploadFailureLetsTheMemberSendAgain()
+        {
+            Run(null, () =>
+            {
+                OpenStep(1);
+                DeviceHost.Tap("cbxCigarettes");
+                DeviceHost.Tap("cbxConsent");
+                DeviceHost.SetNetwork(false);
+                try
+                {
+                    DeviceHost.Tap("button_clicked");
+                    Expect("Unexpected error occurred.\nPlease try again later.", () => Text("error_text"));
+                }
+                finally
+                {
+                    DeviceHost.SetNetwork(true);
+                }
+
+                DeviceHost.Tap("button_clicked");
+                Expect("IdentityQuiz", () => Front);
+                Assert.Equal((2, "7262"), (Maria.EaivStatus, Maria.TobaccoResponses));
+            });
+        }
+
+        /// <summary>Taps while the server is kept busy and tells whether the UI thread answered meanwhile.</summary>
+        static bool UiAnswersWhileServerIsBusy(Action tap)
+        {
+            using (var busy = new ManualResetEventSlim())
+            using (var release = new ManualResetEventSlim())
+            {
+                Task server = Task.Run(() =>
+                {
+                    lock (ServerHost.Data)
+                    {
+                        busy.Set();
+                        release.Wait(10000);
+                    }
+                });
+                busy.Wait();
+                Task tapping = Task.Run(tap);
+                Thread.Sleep(500);
+                bool answered = Task.Run(() => UiThread.Invoke(() => { })).Wait(2000);
+                release.Set();
+                server.Wait();
+                tapping.Wait();
+                return answered;
+            }
+        }
+
+        [Theory]
+        [InlineData("2", "talrizo_promos", false, "AgeRestrictedActivity")]
+        [InlineData("2", "cyrotor_promos", true, "CyrotorAgeVerifyActivity")]
+        [InlineData("0", "ageverified", true, "AgeVerifyActivity")]
+        public void ScreensWaitingForTheServerKeepTheUiAnswering(string level, string banner, bool signedIn, string screen)
+        {
+            Run(data => data.Config["CYROTOR DPP Level"] = level, () =>
+            {
+                if (signedIn)
+                {
+                    SignIn("636326029990020025", "Johnson");
+                }
+                OpenPlanet();
+
+                Assert.True(UiAnswersWhileServerIsBusy(() => TouchBanner(level == "2" ? "verticalNavAges" : "brandButtonLayout", banner)));
+                Expect(screen, () => Front);
             });
         }
 

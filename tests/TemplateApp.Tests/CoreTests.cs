@@ -1,7 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
+using Android.Util;
+using Android.Widget;
 using TemplateApp.Models;
 using TemplateApp.Server;
 using TemplateApp.SqliteRepositories;
@@ -18,6 +21,13 @@ namespace TemplateApp.Tests
     [Collection("App")]
     public class CoreTests
     {
+        readonly AppFixture app;
+
+        public CoreTests(AppFixture app)
+        {
+            this.app = app;
+        }
+
         /// <summary>
         /// Registers a new device with the server and stores its id as MainActivity does.
         /// </summary>
@@ -86,6 +96,93 @@ namespace TemplateApp.Tests
             Assert.Equal(cardNumber, StaticUtilities.Decrypt(stored));
             // Sign-out stores "", which must still read as no card.
             Assert.Equal("", StaticUtilities.Decrypt(""));
+        }
+
+        /// <summary>
+        /// The home screen starts the refresh loop; a pass must wait for every loader, not only the
+        /// last one added, before it raises OnRefresh. Waits for the next pass (up to 30 s).
+        /// </summary>
+        [Fact]
+        public async Task ARefreshPassRaisesOnRefreshOnlyAfterEveryLoaderHasFinished()
+        {
+            app.Home();
+            bool slowStarted = false;
+            bool slowFinished = false;
+            var refreshed = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
+            AutoRefresh.RefreshEventHandler slowLoader = async () =>
+            {
+                slowStarted = true;
+                await Task.Delay(1000).ConfigureAwait(false);
+                slowFinished = true;
+            };
+            AutoRefresh.RefreshEventHandler fastLoader = () => Task.CompletedTask;
+            AutoRefresh.RefreshEventHandler screen = () =>
+            {
+                // A pass that began before the loaders were added does not count.
+                if (slowStarted)
+                {
+                    refreshed.TrySetResult(slowFinished);
+                }
+                return Task.CompletedTask;
+            };
+            AutoRefresh.OnRefreshData += slowLoader;
+            AutoRefresh.OnRefreshData += fastLoader;
+            AutoRefresh.OnRefresh += screen;
+            try
+            {
+                Assert.Same(refreshed.Task, await Task.WhenAny(refreshed.Task, Task.Delay(45000)));
+                Assert.True(refreshed.Task.Result);
+            }
+            finally
+            {
+                AutoRefresh.OnRefreshData -= slowLoader;
+                AutoRefresh.OnRefreshData -= fastLoader;
+                AutoRefresh.OnRefresh -= screen;
+            }
+        }
+
+        [Fact]
+        public void AdjustForScreenScalesTextByTheRatioAlone()
+        {
+            float ratio = LoadedData.ScaleAdjustmentRatio;
+            try
+            {
+                LoadedData.ScaleAdjustmentRatio = 1.5f;
+                var text = new TextView(Android.App.Application.Context);
+                text.SetTextSize(ComplexUnitType.Px, 48);
+
+                text.AdjustForScreen();
+
+                // The stand-in's density is 3.
+                Assert.Equal(72f, text.TextSize, 3);
+            }
+            finally
+            {
+                LoadedData.ScaleAdjustmentRatio = ratio;
+            }
+        }
+
+        [Fact]
+        public async Task ConfigNumbersWrittenWithADotReadTheSameOnACommaDecimalDevice()
+        {
+            await DataLoader.LoadConfigAttributes();
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            try
+            {
+                CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+                DataLoader.UnpackConfigAttributes();
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+            float scale = LoadedData.ClubCircleImageScale;
+            float minimumZoom = LoadedData.MapMinimumZoomLevel;
+            float maximumZoom = LoadedData.MapMaximumZoomLevel;
+            DataLoader.UnpackConfigAttributes();
+
+            // The seed leaves these to the defaults "0.8", "2.0" and "18.0".
+            Assert.Equal((0.8f, 2f, 18f), (scale, minimumZoom, maximumZoom));
         }
     }
 
@@ -218,7 +315,8 @@ namespace TemplateApp.Tests
         [InlineData("12", "31", "")]
         [InlineData("01", "31", "")]
         [InlineData("02", "28", "")]
-        [InlineData("02", "29", "Invalid Birth Day")]
+        [InlineData("02", "29", "")]
+        [InlineData("02", "30", "Invalid Birth Day")]
         [InlineData("04", "31", "Invalid Birth Day")]
         [InlineData("13", "01", "Invalid Birth Month")]
         [InlineData("ab", "01", "Birth Month must be a Number")]
@@ -251,7 +349,7 @@ namespace TemplateApp.Tests
         [Theory]
         [InlineData("636326029990010011", "", 1)]
         [InlineData("636326029990099999", "Invalid Card Number", -1)]
-        [InlineData("6363260299900A0011", "Invalid Card Number", -1)]
+        [InlineData("6363260299900A0011", "Card Number must be a Number", 0)]
         public void ACardNumberMustBelongToTheAppsProgram(string cardNumber, string expectedMessage, int expectedProgramId)
         {
             ProfileInput profile = ValidProfile();
@@ -261,6 +359,15 @@ namespace TemplateApp.Tests
             Assert.Equal(expectedMessage, Validate(profile, out bool valid, out int programId));
             Assert.Equal(expectedMessage == "", valid);
             Assert.Equal(expectedProgramId, programId);
+        }
+
+        [Fact]
+        public void ACouponsTypeSetThroughItsPromotionGivesItsUseLimit()
+        {
+            Promotion promotion = new Coupon();
+            promotion.CouponTypeXID = 5;
+
+            Assert.Equal("Limit 1 Per Day", ((Coupon)promotion).UseLimitDescription);
         }
 
         [Theory]

@@ -274,6 +274,41 @@ namespace TemplateApp.Tests
             app.Home();
         }
 
+        /// <summary>
+        /// Touches a moon's drawn title in its middle, just above the baseline, on the letters.
+        /// </summary>
+        [Theory]
+        [InlineData("Notifications", typeof(NotificationsActivity))]
+        [InlineData("Profile", typeof(MyRewardsActivity))]
+        public void TouchingAMoonsTitleOpensItsScreen(string moonTitle, Type screen)
+        {
+            app.Home();
+            PlanetMenu planet = Planet(typeof(LoyaltyPlanetMenu));
+            ShowMoons(planet, true);
+            Canvas.DrawnItem title = UiThread.Invoke(() => planet.LastDrawing.Drawn.First(d => d.Kind == "text" && d.Text.Trim() == moonTitle));
+
+            DeviceHost.Touch(planet, (title.Bounds.Left + title.Bounds.Right) / 2, title.Y - 3);
+
+            Assert.IsType(screen, DeviceHost.FrontActivity);
+            app.Home();
+            ShowMoons(planet, false);
+        }
+
+        [Fact]
+        public void ClosingHomeTakesItsPointsMenuOffTheRefresh()
+        {
+            app.Home();
+            PlanetMenu points = Planet(typeof(PointsPlanetMenu));
+            var handlers = typeof(AutoRefresh).GetField("OnRefresh", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic);
+            Func<List<object>> targets = () => ((Delegate)handlers.GetValue(null))?.GetInvocationList().Select(h => h.Target).ToList() ?? new List<object>();
+            Assert.Contains(points, targets());
+
+            Relaunch(app);
+
+            Assert.DoesNotContain(points, targets());
+            Assert.Contains(Planet(typeof(PointsPlanetMenu)), targets());
+        }
+
         [Fact]
         public void StaticMoonsShowFromTheStartAndStayWhenThePlanetIsTouched()
         {

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Android.App;
 using Android.Graphics;
+using Android.OS;
 using Android.Views;
 using Android.Widget;
 using Newtonsoft.Json;
@@ -438,6 +439,107 @@ namespace TemplateApp.Tests
                 SignOut();
                 putBack();
             }
+        }
+
+        [Fact]
+        public void EditProfileRefusedByTheServerShowsAMessageAndTurnsTheButtonBack()
+        {
+            Action putBack = KeepServerMembers();
+            try
+            {
+                SignIn(SmithCard, "Smith");
+                app.Home();
+                TapMoon(Planet<LoyaltyPlanetMenu>(), "Profile");
+                lock (ServerHost.Data)
+                {
+                    ServerHost.Data.Members.RemoveAll(m => m.CustId == 1001);
+                }
+
+                Type("txtCity", "Austin");
+                DeviceHost.Tap("btnUpdateProfile");
+
+                Assert.Equal("Failed to Update Profile, Contact Support", DeviceHost.Toasts.Last());
+                Assert.Equal("UPDATE", Text("btnUpdateProfile"));
+            }
+            finally
+            {
+                SignOut();
+                putBack();
+            }
+        }
+
+        [Fact]
+        public void RegisterShowsAMessageInsteadOfCrashingWhenALaterServerCallFails()
+        {
+            Action putBack = KeepServerMembers();
+            List<ProgramRecord> programs = ServerHost.Data.Programs;
+            int crashes = DeviceHost.Crashes.Count;
+            try
+            {
+                // The sign-up points lookup fails on the server; the calls before it answer.
+                lock (ServerHost.Data)
+                {
+                    ServerHost.Data.Programs = null;
+                }
+                FillRegistration("", "2145550177");
+
+                Assert.Equal(crashes, DeviceHost.Crashes.Count);
+                Assert.Equal("Registration Failed, Contact Support", DeviceHost.Toasts.Last());
+            }
+            finally
+            {
+                lock (ServerHost.Data)
+                {
+                    ServerHost.Data.Programs = programs;
+                }
+                SignOut();
+                putBack();
+            }
+        }
+
+        [Fact]
+        public void AnEmptyStoredPromoLevelIsRefreshedAndTheCarWashCardShown()
+        {
+            try
+            {
+                SignIn(SmithCard, "Smith");
+                DeviceSpecRepository.UpSertDeviceSpec("UserCarWashPromoLevel", "");
+                app.Home();
+                OpenRewards();
+
+                for (int i = 0; i < 50 && DeviceSpecRepository.ReadDeviceSpecByKeyName("UserCarWashPromoLevel").KeyValue != "12"; i++)
+                {
+                    DeviceHost.Wait(100);
+                }
+                Assert.Equal("12", DeviceSpecRepository.ReadDeviceSpecByKeyName("UserCarWashPromoLevel").KeyValue);
+                Assert.Contains("carwash_card.png", ((ImageView)DeviceHost.RequireView("img_car_wash_card")).Drawable?.ToString());
+            }
+            finally
+            {
+                SignOut();
+            }
+        }
+
+        [Fact]
+        public void ABorderedCompleteClubRingSitsInItsCircleBelowTheBanner()
+        {
+            app.Home();
+            Activity home = DeviceHost.FrontActivity;
+
+            List<Canvas.DrawnItem> drawn = UiThread.Invoke(() =>
+            {
+                var ring = new ProgressCircle(home, null) { hasBorder = true, progress = 1 };
+                var canvas = new Canvas(Bitmap.CreateBitmap(300, 200, Bitmap.Config.Argb8888));
+                ring.Draw(canvas);
+                return canvas.Drawn;
+            });
+
+            // Height 200 keeps 30 for the banner, so the circle spans 30 to 200 and the arc is inset
+            // by 7.5% of the circle's height.
+            RectF circle = drawn.Single(d => d.Kind == "circle").Bounds;
+            RectF arc = drawn.Single(d => d.Kind == "arc").Bounds;
+            Assert.Equal(new[] { 30f, 200f }, new[] { circle.Top, circle.Bottom });
+            Assert.Equal(new[] { 43f, 187f }, new[] { arc.Top, arc.Bottom });
         }
 
         [Fact]

@@ -263,6 +263,64 @@ namespace TemplateApp.Tests
             }
         }
 
+        [Fact]
+        public async Task LeavingTheCouponScreenStopsItsCountdown()
+        {
+            app.Home();
+            var (_, previous) = await NewDevice();
+            try
+            {
+                OpenMoon("PromotionsPlanetMenu", "Coupons");
+                DeviceHost.Tap("couponTitle:0");
+                DeviceHost.Tap("useCouponButton");
+                DeviceHost.Tap("confirmButton");
+                var timerText = (TextView)DeviceHost.FindViewByIdName("Coupon_TimerText");
+
+                DeviceHost.Back();
+                string left = timerText.Text;
+                DeviceHost.Wait(2200);
+
+                Assert.IsType<DealsCouponsActivity>(DeviceHost.FrontActivity);
+                Assert.Equal(left, timerText.Text);
+            }
+            finally
+            {
+                DeviceSpecRepository.UpSertDeviceSpec("device_id", previous);
+            }
+        }
+
+        [Fact]
+        public void ADealWithNoTypeIsLeftOffTheDailyAndInStoreTabs()
+        {
+            app.Home();
+            PromotionRecord deal = ServerHost.Data.AddPromotion(new PromotionRecord
+            {
+                PromoTitle = "Untyped Deal",
+                PromoTerms = "Test terms.",
+                StartDateTime = DateTime.Now.AddDays(-1),
+                EndDateTime = DateTime.Now.AddDays(1),
+                Locations = { 101 }
+            });
+            try
+            {
+                int crashes = DeviceHost.Crashes.Count;
+                OpenMoon("PromotionsPlanetMenu", "Coupons");
+
+                DeviceHost.Tap("deals");
+                Assert.Equal("Daily Deals", DeviceHost.FrontActivity.Title);
+                Assert.Equal(new[] { TitleOf(201), TitleOf(202) }, Texts("swipeListRowTitle"));
+
+                DeviceHost.Tap("promos");
+                Assert.Equal("In-Store Promos", DeviceHost.FrontActivity.Title);
+                Assert.Equal(new[] { TitleOf(203), TitleOf(204) }, Texts("swipeListRowTitle"));
+                Assert.Equal(crashes, DeviceHost.Crashes.Count);
+            }
+            finally
+            {
+                Remove(deal);
+            }
+        }
+
         [Theory]
         [InlineData("Hot", "Deli Hot", "deliHotTitle", 205, "deliWarningTitle")]
         [InlineData("Cold", "Deli Cold", "deliHotTitle", 206, "deliWarningTitle")]

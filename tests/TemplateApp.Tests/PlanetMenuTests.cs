@@ -1,6 +1,8 @@
 using Android.App;
+using Android.Graphics;
 using Android.OS;
 using Android.Views;
+using TemplateApp.Controls;
 using TemplateApp.Server;
 using TemplateApp.Utilities;
 using Xunit;
@@ -134,6 +136,76 @@ namespace TemplateApp.Tests
         public void LinkPlanetsNeedTheirConfiguredValue(string name, string setting, string value, string menuClass)
         {
             WithLoadedServerData(data => data.Config[setting] = value, () => Assert.Equal(menuClass, PlanetClass(name)));
+        }
+
+        [Theory]
+        [InlineData("feedback")]
+        [InlineData("locations")]
+        [InlineData("loyalty")]
+        public void APlanetWhoseMoonsAreNotSetDrawsItsPlanet(string name)
+        {
+            app.Home();
+            Activity home = DeviceHost.FrontActivity;
+
+            List<string> drawn = UiThread.Invoke(() =>
+            {
+                PlanetMenu menu = PlanetMenuUtilities.LoadPlanetMenuByName(name, home);
+                var canvas = new Canvas(Bitmap.CreateBitmap(400, 208, Bitmap.Config.Argb8888));
+                menu.Draw(canvas);
+                return canvas.Drawn.Select(d => d.Kind).ToList();
+            });
+
+            Assert.Equal(new[] { "bitmap" }, drawn);
+        }
+
+        static List<object> RefreshTargets()
+        {
+            var handlers = (Delegate)typeof(AutoRefresh).GetField("OnRefresh", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null);
+            return handlers?.GetInvocationList().Select(h => h.Target).ToList() ?? new List<object>();
+        }
+
+        [Fact]
+        public void APointDisplayRedrawsOnRefreshOnlyWhileItIsShown()
+        {
+            app.Home();
+            Activity home = DeviceHost.FrontActivity;
+            var layout = (ViewGroup)DeviceHost.FindViewByIdName("button_layout");
+            PointDisplayPlanetMenu display = UiThread.Invoke(() => new PointDisplayPlanetMenu(home, null));
+
+            UiThread.Invoke(() => layout.AddView(display));
+            Assert.Contains(display, RefreshTargets());
+
+            UiThread.Invoke(() => layout.RemoveView(display));
+            Assert.DoesNotContain(display, RefreshTargets());
+        }
+
+        [Fact]
+        public void TheAgeRestrictedPlanetKeepsTheScreenAnsweringWhileItLooksUpTheAccount()
+        {
+            app.Home();
+            var layout = (ViewGroup)DeviceHost.FindViewByIdName("button_layout");
+            PlanetMenu menu = UiThread.Invoke(() => Enumerable.Range(0, layout.ChildCount).Select(layout.GetChildAt).OfType<PlanetMenu>().Single(p => p.GetType().Name == "AgeRestrictedPlanetMenu"));
+            float x = menu.gravity == PlanetMenu.PlanetMenuGravity.RIGHT ? 0.65f : 0.35f;
+            bool answered;
+            // The server answers under this lock, so the account lookup waits until it is released.
+            lock (ServerHost.Data)
+            {
+                UiThread.Post(() =>
+                {
+                    menu.DispatchTouchEvent(MotionEvent.Obtain(0, 0, MotionEventActions.Down, menu.Width * x, menu.Height / 2f, MetaKeyStates.None));
+                    menu.DispatchTouchEvent(MotionEvent.Obtain(0, 0, MotionEventActions.Up, menu.Width * x, menu.Height / 2f, MetaKeyStates.None));
+                });
+                using (var ran = new ManualResetEventSlim(false))
+                {
+                    UiThread.Post(() => ran.Set());
+                    answered = ran.Wait(3000);
+                }
+            }
+            DeviceHost.Settle();
+
+            Assert.True(answered);
+            Assert.IsType<AgeRestrictedActivity>(DeviceHost.FrontActivity);
+            app.Home();
         }
     }
 }

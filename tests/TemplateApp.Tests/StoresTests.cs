@@ -132,6 +132,24 @@ namespace TemplateApp.Tests
             Assert.Equal(Stores()[1].LocationName, Text("nearme_post_storename"));
         }
 
+        [Fact]
+        public void GoingBackToTheMapTabTakesOffTheEarlierMap()
+        {
+            app.Home();
+            OpenMoon("LocationsPlanetMenu", "Map");
+            Fragment first = DeviceHost.FrontActivity.FragmentManager.FindFragmentByTag("map_fragment");
+
+            DeviceHost.Tap("nearme_btn_details");
+            DeviceHost.Tap("nearme_btn_map");
+
+            Fragment second = DeviceHost.FrontActivity.FragmentManager.FindFragmentByTag("map_fragment");
+            Assert.NotSame(first, second);
+            Assert.False(first.IsAdded);
+            Assert.True(second.IsAdded);
+            var content = (ViewGroup)DeviceHost.FindViewByIdName("nearme_lay_contentlayout");
+            Assert.Equal(2, ((MapView)content.GetChildAt(0)).Map.Markers.Count);
+        }
+
         /// <summary>
         /// The favourites tab shows the "none" layout until a star is marked.
         /// </summary>
@@ -194,6 +212,37 @@ namespace TemplateApp.Tests
         }
 
         [Fact]
+        public void AStoreThatAnotherAccountOnThePhoneFavouritedIsNotTheMembersFavouriteAndItsStarKeepsTheOthersRow()
+        {
+            app.Home();
+            ForgetFavourites();
+            int locationId = Stores()[1].LocationId;
+            var other = new FavoriteLocation { accountId = StaticUtilities.StaticAccountIdInt + 1, locationId = locationId };
+            FavoriteLocationRepository.InsertFavoriteLocation(other);
+            try
+            {
+                Assert.Null(FavoriteLocationRepository.GetFavoriteLocation(locationId));
+
+                OpenMoon("LocationsPlanetMenu", "Locations");
+                DeviceHost.Tap("near_me_entry_image_favorite:1");
+                // The star writes the device's storage on a thread of its own.
+                for (int i = 0; i < 20 && !FavoriteLocationRepository.GetFavoriteLocations().Any(f => f.locationId == locationId); i++)
+                {
+                    DeviceHost.Wait(100);
+                }
+
+                Assert.Contains(FavoriteLocationRepository.GetFavoriteLocations(), f => f.locationId == locationId);
+                // The other account's row is still there to delete.
+                Assert.Equal(1, FavoriteLocationRepository.DeleteFavoriteLocation(other));
+            }
+            finally
+            {
+                FavoriteLocationRepository.DeleteFavoriteLocation(other);
+                ForgetFavourites();
+            }
+        }
+
+        [Fact]
         public void AStoresDetailsShowItsAddressFormattedPhoneAndRowsAndClose()
         {
             app.Home();
@@ -213,6 +262,20 @@ namespace TemplateApp.Tests
         }
 
         [Fact]
+        public void ASecondAddressLineShrinksTheAddressToThreeQuartersOfItsSize()
+        {
+            app.Home();
+            OpenDetails(0);
+            float oneLine = ((TextView)DeviceHost.FindViewByIdName("near_me_details_address")).TextSize;
+            DeviceHost.Tap("near_me_details_close");
+
+            DeviceHost.Tap("near_me_entry_name:1");
+
+            Assert.Equal("4500 Plano Pkwy\nSuite B", Text("near_me_details_address"));
+            Assert.Equal(oneLine * 0.75, ((TextView)DeviceHost.FindViewByIdName("near_me_details_address")).TextSize, 3);
+        }
+
+        [Fact]
         public void TappingTheAddressHandsItToTheMapsApp()
         {
             app.Home();
@@ -222,7 +285,7 @@ namespace TemplateApp.Tests
 
             Intent intent = DeviceHost.ExternalIntents.Last();
             Assert.Equal(Intent.ActionView, intent.Action);
-            Assert.Equal("geo:0,0?q=4500 Plano Pkwy%20Plano,%20TX", intent.DataString);
+            Assert.Equal("geo:0,0?q=4500%20Plano%20Pkwy%20Plano,%20TX", intent.DataString);
             Assert.Null(DeviceHost.OpenDialog);
         }
 

@@ -18,7 +18,7 @@ namespace TemplateApp.Controls.Planets
 		public AgeRestricted(Resources resources, View parentView) :
 			base(Resource.Drawable.age_restricted, Resource.Drawable.age_restricted_selected, resources, parentView) {}
 
-        public override void OnClick(Context context)
+        public override async void OnClick(Context context)
         {
             base.OnClick(context);
 
@@ -28,8 +28,8 @@ namespace TemplateApp.Controls.Planets
             // The account flags are fetched only when no sole ODA id is loaded.
             if (string.IsNullOrEmpty(LoadedData.TalrizoSoleOdaId))
             {
-                // This blocks the UI thread until the account lookup returns.
-                var accountIDByAccountIDResults = SharedClient.SelectAccountIDByAccountID(StaticUtilities.StaticAccountIdString).GetAwaiter().GetResult();
+                // The UI thread stays free while the account lookup runs, and the screen opens when it returns.
+                var accountIDByAccountIDResults = await SharedClient.SelectAccountIDByAccountID(StaticUtilities.StaticAccountIdString);
 
                 if (accountIDByAccountIDResults != null && accountIDByAccountIDResults.Rows.Count > 0)
                 {

@@ -205,6 +205,11 @@ namespace Android.App
         {
             OnResume();
             OnPostResume();
+            // The window is shown after the first resume and stays until the activity is destroyed.
+            if (!Window.DecorView.IsAttachedToWindow)
+            {
+                Window.DecorView.DispatchAttachedToWindow();
+            }
         }
 
         internal void PerformPause()
@@ -220,6 +225,10 @@ namespace Android.App
         internal void PerformDestroy()
         {
             OnDestroy();
+            if (Window.DecorView.IsAttachedToWindow)
+            {
+                Window.DecorView.DispatchDetachedFromWindow();
+            }
         }
 
         internal void PerformNewIntent(Intent intent)

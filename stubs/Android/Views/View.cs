@@ -209,6 +209,31 @@ namespace Android.Views
             return true;
         }
 
+        // ---- window ----
+
+        /// <summary>True from when the view's window shows (its activity first resumes, or the view is added to a shown tree) until the window goes (its activity is destroyed) or the view is removed.</summary>
+        public bool IsAttachedToWindow { get; private set; }
+
+        protected virtual void OnAttachedToWindow()
+        {
+        }
+
+        protected virtual void OnDetachedFromWindow()
+        {
+        }
+
+        internal virtual void DispatchAttachedToWindow()
+        {
+            IsAttachedToWindow = true;
+            OnAttachedToWindow();
+        }
+
+        internal virtual void DispatchDetachedFromWindow()
+        {
+            OnDetachedFromWindow();
+            IsAttachedToWindow = false;
+        }
+
         // ---- events ----
 
         public event EventHandler Click;

@@ -114,6 +114,10 @@ namespace Android.Views
             child.Parent = this;
             child.LayoutRequested = true;
             child.DrawRequested = true;
+            if (IsAttachedToWindow)
+            {
+                child.DispatchAttachedToWindow();
+            }
             RequestLayout();
         }
 
@@ -121,6 +125,10 @@ namespace Android.Views
         {
             if (view != null && children.Remove(view))
             {
+                if (view.IsAttachedToWindow)
+                {
+                    view.DispatchDetachedFromWindow();
+                }
                 view.Parent = null;
                 RequestLayout();
             }
@@ -135,10 +143,33 @@ namespace Android.Views
         {
             foreach (View child in children)
             {
+                if (child.IsAttachedToWindow)
+                {
+                    child.DispatchDetachedFromWindow();
+                }
                 child.Parent = null;
             }
             children.Clear();
             RequestLayout();
+        }
+
+        /// <summary>The group is attached first and its children after it; detached in the reverse order.</summary>
+        internal override void DispatchAttachedToWindow()
+        {
+            base.DispatchAttachedToWindow();
+            foreach (View child in children.ToArray())
+            {
+                child.DispatchAttachedToWindow();
+            }
+        }
+
+        internal override void DispatchDetachedFromWindow()
+        {
+            foreach (View child in children.ToArray())
+            {
+                child.DispatchDetachedFromWindow();
+            }
+            base.DispatchDetachedFromWindow();
         }
 
         internal override View FindViewTraversal(int id)
