@@ -328,7 +328,7 @@ namespace TemplateApp.WebClients
 			{
 				// DeviceType 2 is sent the same way in UpdateDeviceInfo. Keep the two values the
 				// same.
-				DeviceData tlm = new DeviceData
+				DeviceData deviceData = new DeviceData
 				{
 					FCMToken = fcmToken,
 					AccountId = StaticUtilities.StaticAccountIdInt,
@@ -338,7 +338,7 @@ namespace TemplateApp.WebClients
 
                 string url = _baseUrl + "DeviceMessaging/RegisterDevice";
 
-				using (HttpRequestMessage requestMessage = Http.GeneratePostRequestMessage(url, tlm, ref client))
+				using (HttpRequestMessage requestMessage = Http.GeneratePostRequestMessage(url, deviceData, ref client))
 				using (HttpResponseMessage responseMessage = await client.SendAsync(requestMessage).ConfigureAwait(false))
 				{
 					//return deviceId
@@ -363,7 +363,7 @@ namespace TemplateApp.WebClients
 		public static async Task<int> UpdateDeviceInfo(string fcmToken, int deviceId)
 		{
 
-            DeviceData tlm = new DeviceData
+            DeviceData deviceData = new DeviceData
 			{
 				FCMToken = fcmToken,
 				DeviceId = deviceId,
@@ -373,7 +373,7 @@ namespace TemplateApp.WebClients
 
             string url = _baseUrl + "DeviceMessaging/UpdateDevice";
 
-            using (HttpRequestMessage requestMessage = Http.GeneratePostRequestMessage(url, tlm, ref client))
+            using (HttpRequestMessage requestMessage = Http.GeneratePostRequestMessage(url, deviceData, ref client))
 			using (HttpResponseMessage responseMessage = await client.SendAsync(requestMessage).ConfigureAwait(false))
 			{
 				return await Encryption.DecryptResponse<int>(responseMessage).ConfigureAwait(false);
@@ -947,8 +947,8 @@ namespace TemplateApp.WebClients
                     if (StaticUtilities.StaticProgramIdInt == 164)
                     {
 
-                        string zipUrl = _secureWebApiUrl + "MobileLoyaltyCustomer/GetEvvaNorPointsByCardId";
-                        using (HttpRequestMessage requestMessage = Http.GeneratePostRequestMessage(zipUrl, cardNumber, ref client))
+                        string url = _secureWebApiUrl + "MobileLoyaltyCustomer/GetEvvaNorPointsByCardId";
+                        using (HttpRequestMessage requestMessage = Http.GeneratePostRequestMessage(url, cardNumber, ref client))
                         using (HttpResponseMessage responseMessage = await client.SendAsync(requestMessage).ConfigureAwait(false))
                         {
                             // This assignment to prevTotal has no effect because the method
@@ -1283,11 +1283,11 @@ namespace TemplateApp.WebClients
                 // When no sole id is set, the eaiv flag read from the rdc row is replaced by the
                 // account's own flag if that account row exists.
                 if(string.IsNullOrEmpty(LoadedData.TalrizoSoleOdaId)){
-                    DataTable dtTargetFuel = await SelectAccountIDByAccountID(StaticUtilities.StaticAccountIdString).ConfigureAwait(false);
+                    DataTable dtAccount = await SelectAccountIDByAccountID(StaticUtilities.StaticAccountIdString).ConfigureAwait(false);
 
-                    if (dtTargetFuel != null && dtTargetFuel.Rows.Count > 0)
+                    if (dtAccount != null && dtAccount.Rows.Count > 0)
                     {
-                    talrizoOdaRdc.eaiv_enabled_flag = dtTargetFuel.Rows[0]["eaiv_enabled_flag"].ToString();
+                    talrizoOdaRdc.eaiv_enabled_flag = dtAccount.Rows[0]["eaiv_enabled_flag"].ToString();
                     }
                 }
         }
