@@ -266,9 +266,9 @@ namespace TemplateApp.Utilities
             }
 
             // Load the database favorite locations back into favoriteLocations
-            var flocs = FavoriteLocationRepository.GetFavoriteLocations();
+            var favorites = FavoriteLocationRepository.GetFavoriteLocations();
             LoadedData.favoriteLocations = new Dictionary<int, FavoriteLocation>();
-            foreach (FavoriteLocation fav in flocs)
+            foreach (FavoriteLocation fav in favorites)
             {
                 // Dictionary.Add throws if two stored favourites share a locationId.
                 LoadedData.favoriteLocations.Add(fav.locationId, fav);
@@ -393,10 +393,10 @@ namespace TemplateApp.Utilities
             // Density is the pixel-per-dp factor, not a width. With 411 dp and density 2.6, the
             // point text is 411 × 0.09 × 2.6 ≈ 96.2 px, the moon text is ≈ 64.1 px and the ratio
             // is 1.0.
-            var dpWidth = Application.Context.Resources.DisplayMetrics.Density;  //dpWidth = 2.6
+            var density = Application.Context.Resources.DisplayMetrics.Density;  //density = 2.6
             var screenWidthDp = Application.Context.Resources.Configuration.ScreenWidthDp;  //width is 411
-            LoadedData.PointPlanetTextSize = (float)(screenWidthDp * .09 * dpWidth);
-            LoadedData.MoonTextSize = (float)(screenWidthDp * .06 * dpWidth);
+            LoadedData.PointPlanetTextSize = (float)(screenWidthDp * .09 * density);
+            LoadedData.MoonTextSize = (float)(screenWidthDp * .06 * density);
             LoadedData.ScaleAdjustmentRatio = screenWidthDp / 411f;
         }
     }
