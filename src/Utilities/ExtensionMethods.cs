@@ -24,8 +24,8 @@ namespace TemplateApp.Utilities
         /// </summary>
         public static double GetUnixEpochMilliseconds(this DateTime dt)
         {
-            var date1 = new DateTime(1970, 01, 01);
-            return (dt - date1).TotalMilliseconds;
+            var epoch = new DateTime(1970, 01, 01);
+            return (dt - epoch).TotalMilliseconds;
         }
         public static void ApplyImageFromResource(this ImageView iv, int resourceId)
         {
