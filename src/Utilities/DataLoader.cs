@@ -290,8 +290,7 @@ namespace TemplateApp.Utilities
             // Keeps only the coupons IsCouponUsable accepts. The reason it gives is discarded.
             foreach (var coupon in coupons)
             {
-                var status = StaticUtilities.IsCouponUsable(coupon, out _);
-                if (status)
+                if (StaticUtilities.IsCouponUsable(coupon, out _))
                 {
                     filteredCoupons.Add(coupon);
                 }

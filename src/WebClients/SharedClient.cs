@@ -951,9 +951,7 @@ namespace TemplateApp.WebClients
                         using (HttpRequestMessage requestMessage = Http.GeneratePostRequestMessage(url, cardNumber, ref client))
                         using (HttpResponseMessage responseMessage = await client.SendAsync(requestMessage).ConfigureAwait(false))
                         {
-                            // This assignment to prevTotal has no effect because the method
-                            // returns right away. Both branches return the server value directly.
-                            return prevTotal = await Encryption.DecryptResponse<int>(responseMessage).ConfigureAwait(false);
+                            return await Encryption.DecryptResponse<int>(responseMessage).ConfigureAwait(false);
 
 
                         }
@@ -1209,7 +1207,7 @@ namespace TemplateApp.WebClients
                     using (var requestMessage = Http.GeneratePostRequestMessage(_secureWebApiUrl + "MobileApp/UpdateSignInPointsNewMobileApp", deviceData, ref client))
                     using (var responseMessage = await client.SendAsync(requestMessage).ConfigureAwait(false))
                     {
-                        var result = await Encryption.DecryptResponse<int>(responseMessage).ConfigureAwait(false);
+                        await Encryption.DecryptResponse<int>(responseMessage).ConfigureAwait(false);
                     }
                 }
             }
