@@ -43,22 +43,19 @@ namespace TemplateApp.SqliteRepositories
 
         public static int InsertFavoriteLocation(FavoriteLocation favoriteLocation)
         {
-            var result = me.db.Insert(favoriteLocation);
-            return result;
+            return me.db.Insert(favoriteLocation);
         }
 
         public static int DeleteFavoriteLocation(FavoriteLocation favoriteLocation)
         {
-            var result = me.db.Delete(favoriteLocation);
-            return result;
+            return me.db.Delete(favoriteLocation);
         }
 
         public static List<FavoriteLocation> GetFavoriteLocations()
         {
             // Only rows for the current account id are returned; rows saved under another account
             // stay in the table.
-            var result = me.db.Query<FavoriteLocation>("SELECT * FROM FavoriteLocations WHERE accountId = ?", StaticUtilities.StaticAccountIdInt);
-            return result;
+            return me.db.Query<FavoriteLocation>("SELECT * FROM FavoriteLocations WHERE accountId = ?", StaticUtilities.StaticAccountIdInt);
         }
 
         public static FavoriteLocation GetFavoriteLocation(int locationId)
@@ -67,8 +64,7 @@ namespace TemplateApp.SqliteRepositories
             // when no row matches; the catch turns that, and any other failure, into null.
             try
             {
-                var result = me.db.Get<FavoriteLocation>(p => p.locationId == locationId && p.accountId == StaticUtilities.StaticAccountIdInt);
-                return result;
+                return me.db.Get<FavoriteLocation>(p => p.locationId == locationId && p.accountId == StaticUtilities.StaticAccountIdInt);
             }
             catch
             {

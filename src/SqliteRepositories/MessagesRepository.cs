@@ -78,21 +78,18 @@ namespace TemplateApp.SqliteRepositories
 
         public static List<Message> GetNonDeletedMessages()
         {
-            var result = me.db.Query<Message>("SELECT * FROM Messages WHERE DeletedFlag!='Y' ORDER BY ReceivedDate DESC");
-            return result;
+            return me.db.Query<Message>("SELECT * FROM Messages WHERE DeletedFlag!='Y' ORDER BY ReceivedDate DESC");
         }
 
         public static List<Message> GetAllMessages()
         {
-            var result = me.db.Query<Message>("SELECT * FROM Messages ORDER BY ReceivedDate DESC");
-            return result;
+            return me.db.Query<Message>("SELECT * FROM Messages ORDER BY ReceivedDate DESC");
         }
 
         public static List<Message> GetUnreadMessages()
         {
             // Reads bool columns as integers, so unread rows are those with 0.
-            var result = me.db.Query<Message>("SELECT * FROM Messages WHERE DeletedFlag!='Y' AND read='0'");
-            return result;
+            return me.db.Query<Message>("SELECT * FROM Messages WHERE DeletedFlag!='Y' AND read='0'");
         }
 
         public static int UpdateMessage(Message message)
