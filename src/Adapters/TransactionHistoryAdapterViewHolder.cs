@@ -26,13 +26,13 @@ namespace TemplateApp.Adapters
             row = (TableLayout)ItemView;
             // Any id missing from the layout leaves its property null, and binding will then
             // throw.
-            StoreName = ((TableLayout)row).FindViewById<TextView>(Resource.Id.textview_transaction_store_name);
-            Date = ((TableLayout)row).FindViewById<TextView>(Resource.Id.textview_transaction_date_platform);
-            Time = ((TableLayout)row).FindViewById<TextView>(Resource.Id.textview_transaction_time);
-            Points = ((TableLayout)row).FindViewById<TextView>(Resource.Id.textview_transaction_points_platform);
-            TransactionType = ((TableLayout)row).FindViewById<TextView>(Resource.Id.textview_transaction_type);
-            TransactionId = ((TableLayout)row).FindViewById<TextView>(Resource.Id.textview_transaction_id);
-            SalesAmount = ((TableLayout)row).FindViewById<TextView>(Resource.Id.textview_transaction_sales_amount);
+            StoreName = row.FindViewById<TextView>(Resource.Id.textview_transaction_store_name);
+            Date = row.FindViewById<TextView>(Resource.Id.textview_transaction_date_platform);
+            Time = row.FindViewById<TextView>(Resource.Id.textview_transaction_time);
+            Points = row.FindViewById<TextView>(Resource.Id.textview_transaction_points_platform);
+            TransactionType = row.FindViewById<TextView>(Resource.Id.textview_transaction_type);
+            TransactionId = row.FindViewById<TextView>(Resource.Id.textview_transaction_id);
+            SalesAmount = row.FindViewById<TextView>(Resource.Id.textview_transaction_sales_amount);
         }
     }
 }
