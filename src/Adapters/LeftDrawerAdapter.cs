@@ -55,14 +55,14 @@ namespace TemplateApp.Adapters
             {
                 // Converts dp to px with the app scale, e.g. 2 dp × ratio 1.0 × density 3 = 6
                 // px.
-                int px1 = Convert.ToInt32(2 * LoadedData.ScaleAdjustmentRatio * APP.Application.Context.Resources.DisplayMetrics.Density);
+                int leftPadding = Convert.ToInt32(2 * LoadedData.ScaleAdjustmentRatio * APP.Application.Context.Resources.DisplayMetrics.Density);
                 // The first row gets a 4 dp top edge and the last row a 4 dp bottom edge, so
                 // the outer border is as thick as the side borders plus the inner gaps, which
                 // are 2 dp on each side of a neighbour.
-                int px2 = Convert.ToInt32((position > 0 ? 2 : 4) * LoadedData.ScaleAdjustmentRatio * APP.Application.Context.Resources.DisplayMetrics.Density);
-                int px3 = Convert.ToInt32(2 * LoadedData.ScaleAdjustmentRatio * APP.Application.Context.Resources.DisplayMetrics.Density);
-                int px4 = Convert.ToInt32((position < _items.Count - 1 ? 2 : 4) * LoadedData.ScaleAdjustmentRatio * APP.Application.Context.Resources.DisplayMetrics.Density);
-                row.FindViewById(Resource.Id.left_drawer_item).SetPadding(px1, px2, px3, px4);
+                int topPadding = Convert.ToInt32((position > 0 ? 2 : 4) * LoadedData.ScaleAdjustmentRatio * APP.Application.Context.Resources.DisplayMetrics.Density);
+                int rightPadding = Convert.ToInt32(2 * LoadedData.ScaleAdjustmentRatio * APP.Application.Context.Resources.DisplayMetrics.Density);
+                int bottomPadding = Convert.ToInt32((position < _items.Count - 1 ? 2 : 4) * LoadedData.ScaleAdjustmentRatio * APP.Application.Context.Resources.DisplayMetrics.Density);
+                row.FindViewById(Resource.Id.left_drawer_item).SetPadding(leftPadding, topPadding, rightPadding, bottomPadding);
                 // The black background shows through the padding as the border around each
                 // gradient cell.
                 row.FindViewById(Resource.Id.left_drawer_item).SetBackgroundColor(Color.Black);
@@ -70,16 +70,16 @@ namespace TemplateApp.Adapters
 
             row.Invalidate();
 
-            TextView c = (TextView)row.FindViewById(Resource.Id.TextView);
+            TextView textView = (TextView)row.FindViewById(Resource.Id.TextView);
             string contentText = _items[position];
             if (SHOW_OPTIONS_IN_ALL_CAPS)
             {
                 contentText = contentText.ToUpper();
             }
-            c.Text = contentText;
-            c.SetBackgroundColor(_colors[position]);
+            textView.Text = contentText;
+            textView.SetBackgroundColor(_colors[position]);
 
-            c.SetTextColor(LoadedData.GradientTextColor);
+            textView.SetTextColor(LoadedData.GradientTextColor);
             return row;
         }
     }
