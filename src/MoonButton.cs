@@ -87,8 +87,8 @@ namespace TemplateApp {
 						canvas.DrawBitmap( bitmap, Transform, paint );
 				}
 				if ( !hidden ) {
-          using ( Paint text = new Paint( textPaint ) ) {
-            text.TextAlign = textAlign;
+          using ( Paint linePaint = new Paint( textPaint ) ) {
+            linePaint.TextAlign = textAlign;
             float textHeight;
             using ( Rect bounds = new Rect() ) {
               // The height of "|" serves as a line height, so it does not change with the letters
@@ -102,12 +102,12 @@ namespace TemplateApp {
             float yPos = position[1] + ( radius * 0.7f ) - ( ( textHeight * 1.25F ) * lines.Length / 2 );
             foreach ( string line in lines ) {
               if ( Utilities.LoadedData.MoonTextShadow ) {
-                text.Color = shadowColor;
+                linePaint.Color = shadowColor;
                 // The shadow offset scales with the text size, so 0.05 at size 40 moves it 2px.
-                canvas.DrawText( " " + line + " ", textPosition[0] + ( shadowOffset[0] * textPaint.TextSize ), yPos + ( shadowOffset[1] * textPaint.TextSize ), text );
+                canvas.DrawText( " " + line + " ", textPosition[0] + ( shadowOffset[0] * textPaint.TextSize ), yPos + ( shadowOffset[1] * textPaint.TextSize ), linePaint );
               }
-              text.Color = Utilities.LoadedData.MoonTextColor;
-              canvas.DrawText( " " + line + " ", textPosition[0], yPos, text );
+              linePaint.Color = Utilities.LoadedData.MoonTextColor;
+              canvas.DrawText( " " + line + " ", textPosition[0], yPos, linePaint );
               yPos += textHeight * 1.25F;
             }
           }
@@ -131,12 +131,12 @@ namespace TemplateApp {
 			Transform.SetScale( radius * 2 / bitmap.Width, radius * 2 / bitmap.Height );
 			Transform.PostRotate( rotation );
 			Transform.PostTranslate( position[0] - radius, position[1] - radius );
-			float xPosTable = position[0];
+			float textX = position[0];
 			if ( textAlign == Align.Right )
-				xPosTable = xPosTable - radius;
+				textX = textX - radius;
 			else
-				xPosTable = xPosTable + radius;
-			textPosition = new float[] { xPosTable, position[1] };
+				textX = textX + radius;
+			textPosition = new float[] { textX, position[1] };
 		}
 
 		public override bool ContainsPoint( float pX, float pY ) {
