@@ -26,14 +26,14 @@ namespace TemplateApp.Controls.Planets
             if (!DeviceSpecRepository.TryGetDeviceSpecValue("UserCardPointBalance", out string balance) || string.IsNullOrEmpty(balance))
                 return;
 
-            using (Paint text = new Paint { TextSize = LoadedData.PointPlanetTextSize, Color = LoadedData.PlanetTextColor })
+            using (Paint textPaint = new Paint { TextSize = LoadedData.PointPlanetTextSize, Color = LoadedData.PlanetTextColor })
             {
-                text.SetTypeface(StaticUtilities.TextFont);
-                text.TextAlign = Paint.Align.Center;
+                textPaint.SetTypeface(StaticUtilities.TextFont);
+                textPaint.TextAlign = Paint.Align.Center;
                 // The balance sits on the center line and a label at half its size one line below.
-                canvas.DrawText(balance, position[0], position[1], text);
-                text.TextSize = LoadedData.PointPlanetTextSize / 2;
-                canvas.DrawText("POINTS", position[0], position[1] + text.TextSize * 1.5f, text);
+                canvas.DrawText(balance, position[0], position[1], textPaint);
+                textPaint.TextSize = LoadedData.PointPlanetTextSize / 2;
+                canvas.DrawText("POINTS", position[0], position[1] + textPaint.TextSize * 1.5f, textPaint);
             }
         }
     }
