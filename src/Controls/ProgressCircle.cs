@@ -107,7 +107,7 @@ namespace TemplateApp.Controls
 
 
             var left = canvas.Width / 2 - radius;
-            var rleft = (float)top;
+            var rtop = (float)top;
             var right = canvas.Width / 2 + radius;
             var rbottom = (float)bottom;
 
@@ -124,7 +124,7 @@ namespace TemplateApp.Controls
                 paint.Color = progress < 1 ? LoadedData.ProgressColorNotComplete : LoadedData.ProgressCircleColorComplete;
                 // The sweep of 360 × progress degrees always ends at 270, which is 12 o'clock. At
                 // 0.25 it starts at 180 and covers 9 o'clock to 12 o'clock.
-                canvas.DrawArc(left, rleft, right, rbottom, 270 - Convert.ToInt32(360 * progress), Convert.ToInt32(360 * progress), true, paint);
+                canvas.DrawArc(left, rtop, right, rbottom, 270 - Convert.ToInt32(360 * progress), Convert.ToInt32(360 * progress), true, paint);
             }
 
             if (progress >= 1 || LoadedData.AlwaysShowClubImage)
@@ -149,7 +149,7 @@ namespace TemplateApp.Controls
                         // The image is stretched to a square newscale × height wide and centred
                         // horizontally. For example, width 300, height 200 and radius 100 put it
                         // at x 90, y 40 to 160.
-                        var so = new float[] { (canvas.Width - (newscale * canvas.Height)) / 2, ((1.0f - newscale) * radius) + rleft * 0.5f };
+                        var so = new float[] { (canvas.Width - (newscale * canvas.Height)) / 2, ((1.0f - newscale) * radius) + rtop * 0.5f };
                         matrix.SetScale(sc[0], sc[1]);
                         matrix.PostTranslate(so[0], so[1]);
                         canvas.DrawBitmap(fullProgressImage, matrix, new Paint());
