@@ -192,9 +192,9 @@ namespace TemplateApp.Controls
             centerButton.Draw(canvas);
 
 
-            foreach (var planet in moonButtons)
+            foreach (var button in moonButtons)
             {
-                planet.Draw(canvas);
+                button.Draw(canvas);
             }
         }
 
