@@ -39,7 +39,7 @@ namespace TemplateApp
         public CircleButton(float xPos, float yPos, View ParentView, float pRadius = 0f, float pRotation = 0f)
         {
             this.ParentView = ParentView;
-            position = new float[] { xPos, yPos }; ;
+            position = new float[] { xPos, yPos };
             radius = pRadius;
             rotation = pRotation;
         }
@@ -48,7 +48,7 @@ namespace TemplateApp
             this.ParentView = ParentView;
             // Copies the first two elements so later changes to the caller's array do not move the
             // button. The array needs at least two entries.
-            position = new float[] { pPosition[0], pPosition[1] }; ;
+            position = new float[] { pPosition[0], pPosition[1] };
             radius = pRadius;
             rotation = pRotation;
         }
