@@ -23,7 +23,7 @@ namespace TemplateApp {
 		public string Title = "";
 		protected float[] textPosition;
 		protected float[] shadowOffset = new float[] { 0.05f, 0.05f };
-		protected Color shadowColor = new Color( 0, 0, 0 );
+		protected Color shadowColor = Color.Black;
 
 
 		public MoonButton( Android.Content.Res.Resources pRes, Android.Views.View ParentView ) : base( 0, 0, ParentView ) {

@@ -62,7 +62,7 @@ namespace TemplateApp.Adapters
             if (mem.message.Read == false)
             {
                 row.FindViewById<TextView>(Resource.Id.messageText).Text = mem.message.Title + "\n" + mem.message.Body;
-                row.FindViewById<TextView>(Resource.Id.messageText).SetTextColor(new Color(0, 0, 0, 255));
+                row.FindViewById<TextView>(Resource.Id.messageText).SetTextColor(Color.Black);
             }
             else
             {

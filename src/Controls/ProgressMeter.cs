@@ -51,7 +51,7 @@ namespace TemplateApp.Controls
                 paint.Color = LoadedData.ProgressBackgroundColor;
                 // The shadow is cast 5 px right and down, into the 2.5% right and 10% bottom
                 // margins.
-                paint.SetShadowLayer(5f, 5f, 5f, new Color(0, 0, 0));
+                paint.SetShadowLayer(5f, 5f, 5f, Color.Black);
                 canvas.DrawRect(left, top, left + right, top + bottom, paint);
 
                 // Create progress marker
