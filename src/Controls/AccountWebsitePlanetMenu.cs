@@ -6,7 +6,7 @@ namespace TemplateApp.Controls
 {
 	/// <summary>
 	/// Menu whose center button is an AccountWebsite planet; it sets no moon buttons, so the base
-	/// menu's moon array stays unset.
+	/// menu's moon array stays empty.
 	/// </summary>
 	class AccountWebsitePlanetMenu : PlanetMenu
 	{

@@ -6,7 +6,7 @@ namespace TemplateApp.Controls
 {
 	/// <summary>
 	/// Menu whose center button is a Delivery planet; it sets no moon buttons, so the base menu's
-	/// moon array stays unset.
+	/// moon array stays empty.
 	/// </summary>
 	class DeliveryPlanetMenu : PlanetMenu
 	{

@@ -6,7 +6,7 @@ namespace TemplateApp.Controls
 {
 	/// <summary>
 	/// Menu whose center button is a LoyaltyPlanet; it sets no moon buttons, so the base menu's
-	/// moon array stays unset.
+	/// moon array stays empty.
 	/// </summary>
 	class LoyaltyPlanetMenu : PlanetMenu
 	{
