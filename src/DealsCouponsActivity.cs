@@ -145,7 +145,7 @@ namespace TemplateApp
 
         protected virtual void GenerateDealsContent(ref LinearLayout content)
         {
-            RecyclerView results = new RecyclerView(this) { LayoutParameters = new ViewGroup.LayoutParams(-1, -2) };
+            RecyclerView results = new RecyclerView(this) { LayoutParameters = new ViewGroup.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent) };
             LinearLayoutManager layoutManager = new LinearLayoutManager(this);
             results.SetLayoutManager(layoutManager);
 
@@ -173,7 +173,7 @@ namespace TemplateApp
                 statusView.SetTextSize(ComplexUnitType.Dip, (float)(statusView.TextSize * 1.7 * LoadedData.ScaleAdjustmentRatio / Application.Context.Resources.DisplayMetrics.Density));
                 // The placeholder takes half the screen height, in pixels, with its text at the
                 // bottom. For example, a 720dp screen at density 3 gives a height of 1080.
-                statusView.LayoutParameters = new ViewGroup.LayoutParams(-1, (int)(Application.Context.Resources.Configuration.ScreenHeightDp / 2 * Application.Context.Resources.DisplayMetrics.Density));
+                statusView.LayoutParameters = new ViewGroup.LayoutParams(ViewGroup.LayoutParams.MatchParent, (int)(Application.Context.Resources.Configuration.ScreenHeightDp / 2 * Application.Context.Resources.DisplayMetrics.Density));
                 statusView.Gravity = GravityFlags.Bottom | GravityFlags.CenterHorizontal;
                 statusView.SetTextColor(Android.Graphics.Color.White);
                 statusView.Text = "Currently Not Available";
@@ -199,7 +199,7 @@ namespace TemplateApp
         {
             // Unlike the deal tabs, the coupon list fills its parent's height rather than wrapping
             // its content.
-            RecyclerView results = new RecyclerView(this) { LayoutParameters = new ViewGroup.LayoutParams(-1, -1) };
+            RecyclerView results = new RecyclerView(this) { LayoutParameters = new ViewGroup.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent) };
             LinearLayoutManager layoutManager = new LinearLayoutManager(this);
             results.SetLayoutManager(layoutManager);
 
@@ -220,7 +220,7 @@ namespace TemplateApp
             {
                 TextView statusView = new TextView(this);
                 statusView.SetTextSize(ComplexUnitType.Dip, (float)(statusView.TextSize * 1.7 * LoadedData.ScaleAdjustmentRatio / Application.Context.Resources.DisplayMetrics.Density));
-                statusView.LayoutParameters = new ViewGroup.LayoutParams(-1, (int)(Application.Context.Resources.Configuration.ScreenHeightDp / 2 * Application.Context.Resources.DisplayMetrics.Density));
+                statusView.LayoutParameters = new ViewGroup.LayoutParams(ViewGroup.LayoutParams.MatchParent, (int)(Application.Context.Resources.Configuration.ScreenHeightDp / 2 * Application.Context.Resources.DisplayMetrics.Density));
                 statusView.Gravity = GravityFlags.Bottom | GravityFlags.CenterHorizontal;
                 statusView.SetTextColor(Android.Graphics.Color.White);
                 statusView.Text = "Currently Not Available";
@@ -244,7 +244,7 @@ namespace TemplateApp
 
         protected virtual void GeneratePromosContent(ref LinearLayout content)
         {
-            RecyclerView results = new RecyclerView(this) { LayoutParameters = new ViewGroup.LayoutParams(-1, -2) };
+            RecyclerView results = new RecyclerView(this) { LayoutParameters = new ViewGroup.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent) };
             LinearLayoutManager layoutManager = new LinearLayoutManager(this);
             results.SetLayoutManager(layoutManager);
 
@@ -265,7 +265,7 @@ namespace TemplateApp
             {
                 TextView statusView = new TextView(this);
                 statusView.SetTextSize(ComplexUnitType.Dip, (float)(statusView.TextSize * 1.7 * LoadedData.ScaleAdjustmentRatio /  Application.Context.Resources.DisplayMetrics.Density));
-                statusView.LayoutParameters = new ViewGroup.LayoutParams(-1, (int)(Application.Context.Resources.Configuration.ScreenHeightDp / 2 * Application.Context.Resources.DisplayMetrics.Density));
+                statusView.LayoutParameters = new ViewGroup.LayoutParams(ViewGroup.LayoutParams.MatchParent, (int)(Application.Context.Resources.Configuration.ScreenHeightDp / 2 * Application.Context.Resources.DisplayMetrics.Density));
                 statusView.Gravity = GravityFlags.Bottom | GravityFlags.CenterHorizontal;
                 statusView.SetTextColor(Android.Graphics.Color.White);
                 statusView.Text = "Currently Not Available";

@@ -571,7 +571,7 @@ namespace TemplateApp
 
         public override bool OnOptionsItemSelected(IMenuItem item)
         {
-            if (item.ItemId == 16908332)
+            if (item.ItemId == Android.Resource.Id.Home)
             {
                 HamburgerButtonClicked();
                 return true;

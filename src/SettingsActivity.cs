@@ -94,7 +94,7 @@ namespace TemplateApp
 
         public override bool OnOptionsItemSelected(IMenuItem item)
         {
-            if (item.ItemId == 16908332)
+            if (item.ItemId == Android.Resource.Id.Home)
             {
                 Finish();
                 StaticUtilities.InSubMenu = false;
