@@ -195,19 +195,19 @@ namespace TemplateApp
             //check if the deli hot list has no content
             if (promotions.Count == 0)
             {
-                var ntavailTV = new TextView(this);
+                var notAvailableTextView = new TextView(this);
                 //modifying text size of the "Currently Not Available" text view
-                ntavailTV.SetTextSize(Android.Util.ComplexUnitType.Sp, (float)(ntavailTV.TextSize * 1.7 * LoadedData.ScaleAdjustmentRatio / Application.Context.Resources.DisplayMetrics.Density));
-                ntavailTV.LayoutParameters = new ViewGroup.LayoutParams(
+                notAvailableTextView.SetTextSize(Android.Util.ComplexUnitType.Sp, (float)(notAvailableTextView.TextSize * 1.7 * LoadedData.ScaleAdjustmentRatio / Application.Context.Resources.DisplayMetrics.Density));
+                notAvailableTextView.LayoutParameters = new ViewGroup.LayoutParams(
                     ViewGroup.LayoutParams.MatchParent, //layout width (match parent)
                     (int)(Application.Context.Resources.Configuration.ScreenHeightDp / 2 * Application.Context.Resources.DisplayMetrics.Density)  //layout height in pixels (we use this so the content appears half way on the screen)
                 );
-                ntavailTV.Gravity = GravityFlags.CenterHorizontal | GravityFlags.Bottom;
-                ntavailTV.SetTextColor(Android.Graphics.Color.White);
-                ntavailTV.Text = "Currently Not Available";
+                notAvailableTextView.Gravity = GravityFlags.CenterHorizontal | GravityFlags.Bottom;
+                notAvailableTextView.SetTextColor(Android.Graphics.Color.White);
+                notAvailableTextView.Text = "Currently Not Available";
 
                 //add empty view to list
-                content.FindViewById<LinearLayout>(Resource.Id.contentBody).AddView(ntavailTV);
+                content.FindViewById<LinearLayout>(Resource.Id.contentBody).AddView(notAvailableTextView);
             }
 
             //creating the deli hot list adapter
@@ -263,19 +263,19 @@ namespace TemplateApp
             //check if the deli cold list has no content
             if (promotions.Count == 0)
             {
-                var ntavailTV = new TextView(this);
+                var notAvailableTextView = new TextView(this);
                 //modifying text size of the "Currently Not Available" text view
-                ntavailTV.SetTextSize(Android.Util.ComplexUnitType.Sp, (float)(ntavailTV.TextSize * 1.7 * LoadedData.ScaleAdjustmentRatio / Application.Context.Resources.DisplayMetrics.Density));
-                ntavailTV.LayoutParameters = new ViewGroup.LayoutParams(
+                notAvailableTextView.SetTextSize(Android.Util.ComplexUnitType.Sp, (float)(notAvailableTextView.TextSize * 1.7 * LoadedData.ScaleAdjustmentRatio / Application.Context.Resources.DisplayMetrics.Density));
+                notAvailableTextView.LayoutParameters = new ViewGroup.LayoutParams(
                     ViewGroup.LayoutParams.MatchParent, //layout width (match parent)
                     (int)(Application.Context.Resources.Configuration.ScreenHeightDp / 2 * Application.Context.Resources.DisplayMetrics.Density)  //layout height in pixels (we use this so the content appears half way on the screen)
                 );
-                ntavailTV.Gravity = GravityFlags.CenterHorizontal | GravityFlags.Bottom;
-                ntavailTV.SetTextColor(Android.Graphics.Color.White);
-                ntavailTV.Text = "Currently Not Available";
+                notAvailableTextView.Gravity = GravityFlags.CenterHorizontal | GravityFlags.Bottom;
+                notAvailableTextView.SetTextColor(Android.Graphics.Color.White);
+                notAvailableTextView.Text = "Currently Not Available";
 
                 //add empty view to list
-                content.FindViewById<LinearLayout>(Resource.Id.contentBody).AddView(ntavailTV);
+                content.FindViewById<LinearLayout>(Resource.Id.contentBody).AddView(notAvailableTextView);
             }
 
             var promoAdapter = new DeliHotAdapter(promotions);
@@ -328,19 +328,19 @@ namespace TemplateApp
             //check if the list has no content
             if (promotions.Count == 0)
             {
-                var ntavailTV = new TextView(this);
+                var notAvailableTextView = new TextView(this);
                 //modifying text size of the "Currently Not Available" text view
-                ntavailTV.SetTextSize(Android.Util.ComplexUnitType.Sp, (float)(ntavailTV.TextSize * 1.7 * LoadedData.ScaleAdjustmentRatio / Application.Context.Resources.DisplayMetrics.Density));
-                ntavailTV.LayoutParameters = new ViewGroup.LayoutParams(
+                notAvailableTextView.SetTextSize(Android.Util.ComplexUnitType.Sp, (float)(notAvailableTextView.TextSize * 1.7 * LoadedData.ScaleAdjustmentRatio / Application.Context.Resources.DisplayMetrics.Density));
+                notAvailableTextView.LayoutParameters = new ViewGroup.LayoutParams(
                     ViewGroup.LayoutParams.MatchParent, //layout width (match parent)
                     (int)(Application.Context.Resources.Configuration.ScreenHeightDp / 2 * Application.Context.Resources.DisplayMetrics.Density)  //layout height in pixels (we use this so the content appears half way on the screen)
                 );
-                ntavailTV.Gravity = GravityFlags.CenterHorizontal | GravityFlags.Bottom;
-                ntavailTV.SetTextColor(Android.Graphics.Color.White);
-                ntavailTV.Text = "Currently Not Available";
+                notAvailableTextView.Gravity = GravityFlags.CenterHorizontal | GravityFlags.Bottom;
+                notAvailableTextView.SetTextColor(Android.Graphics.Color.White);
+                notAvailableTextView.Text = "Currently Not Available";
 
                 //add empty view to list
-                content.FindViewById<LinearLayout>(Resource.Id.contentBody).AddView(ntavailTV);
+                content.FindViewById<LinearLayout>(Resource.Id.contentBody).AddView(notAvailableTextView);
             }
 
             var promoAdapter = new DeliCouponAdapter(promotions);
