@@ -149,7 +149,7 @@ namespace TemplateApp
             LinearLayoutManager layoutManager = new LinearLayoutManager(this);
             results.SetLayoutManager(layoutManager);
 
-            List<PromotionManager> animalManagers = new List<PromotionManager>();
+            List<PromotionManager> promotionManagers = new List<PromotionManager>();
 
             foreach (Deal deal in GetDealsList())
             {
@@ -158,13 +158,13 @@ namespace TemplateApp
                 if (!string.IsNullOrEmpty(deal.PromotionTypeDescription) && deal.PromotionTypeDescription.ToLower() == "promos daily deal")
                 {
                     DealManager manager = new DealManager() { deal = deal, context = this };
-                    animalManagers.Add(manager);
+                    promotionManagers.Add(manager);
                 }
             }
 
             // An empty list still gets its adapter added below, so the placeholder sits above an
             // empty RecyclerView.
-            if (animalManagers.Count == 0)
+            if (promotionManagers.Count == 0)
             {
                 TextView statusView = new TextView(this);
                 // The default text size in pixels is scaled by 1.7 and the app ratio, then divided
@@ -180,7 +180,7 @@ namespace TemplateApp
                 content.FindViewById<LinearLayout>(Resource.Id.innerScroll).AddView(statusView);
             }
 
-            DealsAdapter adapter = new DealsAdapter(animalManagers);
+            DealsAdapter adapter = new DealsAdapter(promotionManagers);
             results.SetAdapter(adapter);
             results.Invalidate();
             content.FindViewById<LinearLayout>(Resource.Id.innerScroll).AddView(results);
@@ -203,7 +203,7 @@ namespace TemplateApp
             LinearLayoutManager layoutManager = new LinearLayoutManager(this);
             results.SetLayoutManager(layoutManager);
 
-            List<PromotionManager> animalManagers = new List<PromotionManager>();
+            List<PromotionManager> promotionManagers = new List<PromotionManager>();
 
             foreach (Coupon coupon in GetCouponsList())
             {
@@ -212,11 +212,11 @@ namespace TemplateApp
                 if (!string.IsNullOrEmpty(coupon.PromotionTypeDescription) && coupon.PromotionTypeDescription.ToLower() == "promos coupon" && coupon.CouponTypeXID != 7)
                 {
                     CouponManager manager = new CouponManager() { coupon = coupon, context = this };
-                    animalManagers.Add(manager);
+                    promotionManagers.Add(manager);
                 }
             }
 
-            if (animalManagers.Count == 0)
+            if (promotionManagers.Count == 0)
             {
                 TextView statusView = new TextView(this);
                 statusView.SetTextSize(ComplexUnitType.Dip, (float)(statusView.TextSize * 1.7 * LoadedData.ScaleAdjustmentRatio / Application.Context.Resources.DisplayMetrics.Density));
@@ -227,7 +227,7 @@ namespace TemplateApp
                 content.FindViewById<LinearLayout>(Resource.Id.innerScroll).AddView(statusView);
             }
 
-            CouponAdapter adapter = new CouponAdapter(animalManagers);
+            CouponAdapter adapter = new CouponAdapter(promotionManagers);
             results.SetAdapter(adapter);
             results.Invalidate();
             content.FindViewById<LinearLayout>(Resource.Id.innerScroll).AddView(results);
@@ -248,7 +248,7 @@ namespace TemplateApp
             LinearLayoutManager layoutManager = new LinearLayoutManager(this);
             results.SetLayoutManager(layoutManager);
 
-            List<PromotionManager> animalManagers = new List<PromotionManager>();
+            List<PromotionManager> promotionManagers = new List<PromotionManager>();
 
             foreach (Deal deal in GetDealsList())
             {
@@ -257,11 +257,11 @@ namespace TemplateApp
                 if (!string.IsNullOrEmpty(deal.PromotionTypeDescription) && deal.PromotionTypeDescription.ToLower() == "promos in-store")
                 {
                     DealManager manager = new DealManager() { deal = deal, context = this };
-                    animalManagers.Add(manager);
+                    promotionManagers.Add(manager);
                 }
             }
 
-            if (animalManagers.Count == 0)
+            if (promotionManagers.Count == 0)
             {
                 TextView statusView = new TextView(this);
                 statusView.SetTextSize(ComplexUnitType.Dip, (float)(statusView.TextSize * 1.7 * LoadedData.ScaleAdjustmentRatio /  Application.Context.Resources.DisplayMetrics.Density));
@@ -272,7 +272,7 @@ namespace TemplateApp
                 content.FindViewById<LinearLayout>(Resource.Id.innerScroll).AddView(statusView);
             }
 
-            DealsAdapter adapter = new DealsAdapter(animalManagers);
+            DealsAdapter adapter = new DealsAdapter(promotionManagers);
             results.SetAdapter(adapter);
             results.Invalidate();
             content.FindViewById<LinearLayout>(Resource.Id.innerScroll).AddView(results);
