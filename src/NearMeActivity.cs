@@ -162,9 +162,9 @@ namespace TemplateApp
 				}
 
 				LatLng latLng = null;
-				MarkerOptions markerOpt1 = null;
+				MarkerOptions markerOptions = null;
 
-				LatLngBounds.Builder bC = new LatLngBounds.Builder();
+				LatLngBounds.Builder boundsBuilder = new LatLngBounds.Builder();
 
 				// Get num locations and map each one
 				foreach (Location l in LoadedData.locations)
@@ -175,17 +175,17 @@ namespace TemplateApp
 					if (l.Longitude != 0 && l.Latitude != 0)
 					{
 						latLng = new LatLng(l.Latitude, l.Longitude);
-						markerOpt1 = new MarkerOptions().SetPosition(latLng).SetTitle(l.LocationName).SetSnippet(l.Address1);
-						_gMap.AddMarker(markerOpt1);
+						markerOptions = new MarkerOptions().SetPosition(latLng).SetTitle(l.LocationName).SetSnippet(l.Address1);
+						_gMap.AddMarker(markerOptions);
 
 						// With focalLocation at -1, every mapped store goes into the bounds.
 						// Otherwise only the store with that id is included. The bounds are built
-						// by bC.Build() below, which throws if nothing was included. The outer
+						// by boundsBuilder.Build() below, which throws if nothing was included. The outer
 						// catch then leaves the camera unmoved, for example when every location
 						// has zero coordinates.
 						if ((focalLocation == -1) || (focalLocation == l.LocationId))
 						{
-							bC.Include(latLng);
+							boundsBuilder.Include(latLng);
 						}
 					}
 				}
@@ -201,7 +201,7 @@ namespace TemplateApp
 
 				CameraUpdate cameraUpdate;
 
-				using (var bounds = bC.Build())
+				using (var bounds = boundsBuilder.Build())
 				{
 					// The bounds are fitted into a box displayWidth wide and heightOffset high,
 					// padded by widthOffset.
@@ -246,9 +246,9 @@ namespace TemplateApp
 				}
 
 				latLng?.Dispose();
-				markerOpt1?.Dispose();
+				markerOptions?.Dispose();
 
-				bC?.Dispose();
+				boundsBuilder?.Dispose();
 
 				GC.Collect();
 			}
