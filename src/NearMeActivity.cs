@@ -147,7 +147,7 @@ namespace TemplateApp
 		// IOnMapReadyCallback implementation
 		// This gets the GoogleMap ready,
 		// it sets up event listners, and
-		// provides markers for all storess.
+		// provides markers for all stores.
 		private void SetupGoogleMap()
 		{
 			try
