@@ -340,9 +340,7 @@ namespace TemplateApp
 
                 // A view is only recorded when a device_id is stored. deviceId must be an integer
                 // string, or Convert.ToInt32 throws before the details dialog is built.
-                bool isValid = SqliteRepositories.DeviceSpecRepository.TryGetDeviceSpecValue("device_id", out deviceId);
-
-                if (isValid)
+                if (SqliteRepositories.DeviceSpecRepository.TryGetDeviceSpecValue("device_id", out deviceId))
                 {
                     // The view is recorded before the subclass builds its dialog, so it is counted
                     // even if building the dialog later fails.

@@ -208,7 +208,7 @@ namespace TemplateApp
 
                 // If the scalar does not parse, the multiplier stays at 1 and the size is only
                 // rescaled.
-                float multiplier = (float)1;
+                float multiplier = 1;
 
                 try
                 {

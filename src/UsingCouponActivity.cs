@@ -106,7 +106,7 @@ namespace TemplateApp
             }
             // A timeout of zero means no limit. Int32.MaxValue ms is about 24.8 days, so in
             // practice the barcode is never hidden.
-            if (couponTime == 0d) couponTime = Int32.MaxValue;
+            if (couponTime == 0) couponTime = Int32.MaxValue;
 
             timer = new CouponTimer(couponTime, 1000)
             {

@@ -131,7 +131,7 @@ namespace TemplateApp.Classes
                     // The dialog is dismissed before it is disposed, so DismissEvent still fires.
                     // It is then forgotten, so OnDestroy does not touch the disposed dialog.
                     NoInternetDiag?.Dismiss();
-                    ((Java.Lang.Object)NoInternetDiag)?.Dispose();
+                    NoInternetDiag?.Dispose();
                     NoInternetDiag = null;
                 };
                 layout.FindViewById<PatronButton>(Resource.Id.Btn_Confirm_Button).SetEnabled(true);
