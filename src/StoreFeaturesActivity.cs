@@ -255,9 +255,9 @@ namespace TemplateApp
             {
                 LinearLayout groupLayout = content.FindViewById<LinearLayout>(Resource.Id.StoreFeatures_PaymentMethodsLayout);
 
-                TextView tvProgramType = GenerateTextView(location.PaymentMethods.Prep());
+                TextView tvPaymentMethods = GenerateTextView(location.PaymentMethods.Prep());
 
-                groupLayout.AddView(tvProgramType);
+                groupLayout.AddView(tvPaymentMethods);
 
                 hideSection = false;
             }
@@ -286,9 +286,9 @@ namespace TemplateApp
             {
                 LinearLayout groupLayout = content.FindViewById<LinearLayout>(Resource.Id.StoreFeatures_RestaurantsLayout);
 
-                TextView tvProgramType = GenerateTextView(location.Restaurants.Prep());
+                TextView tvRestaurants = GenerateTextView(location.Restaurants.Prep());
 
-                groupLayout.AddView(tvProgramType);
+                groupLayout.AddView(tvRestaurants);
 
                 hideSection = false;
             }
@@ -320,9 +320,9 @@ namespace TemplateApp
             {
                 LinearLayout groupLayout = content.FindViewById<LinearLayout>(Resource.Id.StoreFeatures_FoodLayout);
 
-                TextView tvProgramType = GenerateTextView(location.FoodBeverages.Prep());
+                TextView tvFoodBeverages = GenerateTextView(location.FoodBeverages.Prep());
 
-                groupLayout.AddView(tvProgramType);
+                groupLayout.AddView(tvFoodBeverages);
 
                 hideSection = false;
             }
