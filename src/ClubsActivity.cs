@@ -79,12 +79,12 @@ namespace TemplateApp
                     double xPercent = (Convert.ToDouble(x.CurrentAmount)) / (Convert.ToDouble(x.Requirement));
                     // The result is y's ratio minus x's; a negative value means x is further along
                     // and goes first.
-                    double yPercent = (Convert.ToDouble(y.CurrentAmount)) / (Convert.ToDouble(y.Requirement)) - xPercent;
-                    if (yPercent < 0)
+                    double difference = (Convert.ToDouble(y.CurrentAmount)) / (Convert.ToDouble(y.Requirement)) - xPercent;
+                    if (difference < 0)
                     {
                         return -1;
                     }
-                    else if (yPercent > 0)
+                    else if (difference > 0)
                     {
                         return 1;
                     }
