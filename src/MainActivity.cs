@@ -598,16 +598,16 @@ namespace TemplateApp
             public void ShowVersionPopup()
             {
                 using (AlertDialog.Builder builder = new AlertDialog.Builder(Context))
-                using (var inflater = (LinearLayout)Context.LayoutInflater.Inflate(Resource.Layout.version_popup, null))
+                using (var layout = (LinearLayout)Context.LayoutInflater.Inflate(Resource.Layout.version_popup, null))
                 {
-                    inflater.FindViewById<Button>(Resource.Id.versionPopupDismiss).Click += DismissDialog;
+                    layout.FindViewById<Button>(Resource.Id.versionPopupDismiss).Click += DismissDialog;
                     // The OK button has both handlers, in this order: it closes the dialog first,
                     // then opens the store page.
-                    inflater.FindViewById<Button>(Resource.Id.versionPopupOk).Click += DismissDialog;
-                    inflater.FindViewById<Button>(Resource.Id.versionPopupOk).Click += UpdateApp;
-                    inflater.FindViewById<TextView>(Resource.Id.versionPopupVersionText).Text = "Version " + LoadedData.LatestVersion;
+                    layout.FindViewById<Button>(Resource.Id.versionPopupOk).Click += DismissDialog;
+                    layout.FindViewById<Button>(Resource.Id.versionPopupOk).Click += UpdateApp;
+                    layout.FindViewById<TextView>(Resource.Id.versionPopupVersionText).Text = "Version " + LoadedData.LatestVersion;
 
-                    builder.SetView(inflater.AdjustForScreen());
+                    builder.SetView(layout.AdjustForScreen());
 
                     diag = builder.Create();
                     diag.DismissEvent += OnDismiss;
