@@ -290,9 +290,9 @@ namespace TemplateApp
             /// </summary>
             public void UpdateDateTimeEvent(object sender, EventArgs e)
             {
-                var date = diag.FindViewById<Android.Widget.DatePicker>(Resource.Id.DatePickerDialog_DatePicker);
+                var picker = diag.FindViewById<Android.Widget.DatePicker>(Resource.Id.DatePickerDialog_DatePicker);
 
-                DateTime updatedDate = date.DateTime;
+                DateTime updatedDate = picker.DateTime;
 
                 UpdateDateTime(updatedDate);
 
