@@ -102,8 +102,8 @@ namespace TemplateApp
                     BirthMonth = month
                 };
                 failMessage = "";
-                int temp = StaticUtilities.StaticProgramIdInt;
-                if (InputValidator.InputIsValid(input, ref failMessage, ref temp))
+                int programId = StaticUtilities.StaticProgramIdInt;
+                if (InputValidator.InputIsValid(input, ref failMessage, ref programId))
                 {
                     string bday = "";
                     if (!string.IsNullOrEmpty(day) && !string.IsNullOrEmpty(month))
@@ -116,16 +116,16 @@ namespace TemplateApp
                     }
                     CardMemberUser updatedUser = new CardMemberUser() { Email = emailAddress, FirstName = firstName, LastName = lastName, Gender = gender, Address1 = address, City = city, State = state, Zip = zipCode, PhoneNumber = phoneNumber, Birthdate = bday, CustID = custId };
                     String CardNumber = StaticUtilities.Decrypt(DeviceSpecRepository.ReadDeviceSpecByKeyName("UserCardNumber").KeyValue);
-                    String rizurSuccess = null;
+                    String updateResult = null;
                     try
                     {
-                        rizurSuccess = SharedClient.UpdateCardMemberUserZenvolorBunker(updatedUser).GetAwaiter().GetResult();
+                        updateResult = SharedClient.UpdateCardMemberUserZenvolorBunker(updatedUser).GetAwaiter().GetResult();
                     }
                     catch
                     {
                         failMessage = "Failed to Update Profile, Contact Support";
                     }
-                    if (failMessage == "" && rizurSuccess.ToUpper() == "SUCCESS")
+                    if (failMessage == "" && updateResult.ToUpper() == "SUCCESS")
                     {
                         Succeeded(updatedUser);
                         return;
