@@ -102,10 +102,10 @@ namespace TemplateApp
 
                 
 
-                ((TextView)FindViewById<Button>(Resource.Id.btn_signOut)).SetTextColor(LoadedData.SignOutTextColor);
+                FindViewById<Button>(Resource.Id.btn_signOut).SetTextColor(LoadedData.SignOutTextColor);
                 FindViewById<Button>(Resource.Id.btn_signOut).Click += SignOutButton;
 
-                ((TextView)FindViewById<Button>(Resource.Id.btn_delete)).SetTextColor(LoadedData.SignOutTextColor);
+                FindViewById<Button>(Resource.Id.btn_delete).SetTextColor(LoadedData.SignOutTextColor);
                 FindViewById<Button>(Resource.Id.btn_delete).Click += DeleteAccountButton;
 
 
@@ -192,15 +192,15 @@ namespace TemplateApp
                     // stored as "", and is not prefilled.
                     if (!string.IsNullOrEmpty(savedCardNumber))
                     {
-                        ((TextView)FindViewById<EditText>(Resource.Id.txt_card_number)).Text = StaticUtilities.Decrypt(savedCardNumber);
+                        FindViewById<EditText>(Resource.Id.txt_card_number).Text = StaticUtilities.Decrypt(savedCardNumber);
                     }
                 }
 
                 FindViewById<TextView>(Resource.Id.lbl_register).SetTextColor(LoadedData.TextColorOverBackground);
 
-                ((TextView)FindViewById<CheckBox>(Resource.Id.chk_save_card)).SetTextColor(LoadedData.TextColorOverBackground);
+                FindViewById<CheckBox>(Resource.Id.chk_save_card).SetTextColor(LoadedData.TextColorOverBackground);
 
-                ((CompoundButton)FindViewById<CheckBox>(Resource.Id.chk_save_card)).ButtonTintList = ColorStateList.ValueOf(LoadedData.TextColorOverBackground);
+                FindViewById<CheckBox>(Resource.Id.chk_save_card).ButtonTintList = ColorStateList.ValueOf(LoadedData.TextColorOverBackground);
 
                 FindViewById<TextView>(Resource.Id.txt_rewards_login_str).SetTextColor(LoadedData.TextColorOverBackground);
 
@@ -229,8 +229,8 @@ namespace TemplateApp
             // prefix, and every number starts with an empty prefix.
             var cardPrefixes = LoadedData.CardPrefix.Split(new string[] { "\n" }, StringSplitOptions.None);
 
-            string cardNumber = ((TextView)FindViewById<EditText>(Resource.Id.txt_card_number)).Text;
-            string lastName = ((TextView)FindViewById<EditText>(Resource.Id.txt_last_name)).Text;
+            string cardNumber = FindViewById<EditText>(Resource.Id.txt_card_number).Text;
+            string lastName = FindViewById<EditText>(Resource.Id.txt_last_name).Text;
 
             if (!string.IsNullOrEmpty(cardNumber))
             {
@@ -700,7 +700,7 @@ namespace TemplateApp
                 try
                 {
                     // Without a connection, nothing is cleared and the user stays signed in.
-                    if (StaticUtilities.CheckConnection((MyRewardsActivity)context))
+                    if (StaticUtilities.CheckConnection(context))
                     {
                         string cardNumber = "";
                         string phoneNumber = "";
@@ -770,13 +770,13 @@ namespace TemplateApp
                         // The saved number is blanked so the sign-in form is not prefilled after a
                         // deletion request.
                         DeviceSpecRepository.UpSertDeviceSpec("SavedCardNumber", "");
-                        Toast.MakeText(((MyRewardsActivity)context), "Delete Request Submitted", ToastLength.Long).Show();
+                        Toast.MakeText(context, "Delete Request Submitted", ToastLength.Long).Show();
 
                         ((MyRewardsActivity)context).SignOut();
                     }
                     else
                     {
-                        var builder = new AlertDialog.Builder(((MyRewardsActivity)context));
+                        var builder = new AlertDialog.Builder(context);
                         var alert = builder.Create();
                         alert.SetMessage("Unable to send delete request at this time. Please check Internet access.");
                         alert.SetButton("OK", (c, ev) => { });
@@ -785,7 +785,7 @@ namespace TemplateApp
                 }
                 catch
                 {
-                    var builder = new AlertDialog.Builder(((MyRewardsActivity)context));
+                    var builder = new AlertDialog.Builder(context);
                     var alert = builder.Create();
                     alert.SetMessage("Unable to send delete request at this time. Please try again later.");
                     alert.SetButton("OK", (c, ev) => { });
