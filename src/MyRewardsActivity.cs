@@ -295,18 +295,18 @@ namespace TemplateApp
                 }
                 else
                 {
-                    bool cardNumberIsValid1 = false;
+                    bool hasValidPrefix = false;
 
                     foreach (var item in cardPrefixes)
                     {
                         if (cardNumber.StartsWith(item))
                         {
-                            cardNumberIsValid1 = true;
+                            hasValidPrefix = true;
                             break;
                         }
                     }
 
-                    if (!cardNumberIsValid1)
+                    if (!hasValidPrefix)
                     {
                         lblRewardsSignInMessage.Text = "Number is invalid";
                         isValid = false;
@@ -439,9 +439,9 @@ namespace TemplateApp
 
                     List<string> prefixList = new List<string> { };
 
-                    foreach (var i in prefixes)
+                    foreach (var prefix in prefixes)
                     {
-                        prefixList.Add(i);
+                        prefixList.Add(prefix);
                     }
 
                     validateCardRequest.CardNumberPrefixes = prefixList;
@@ -453,17 +453,17 @@ namespace TemplateApp
 
                 if (results != null && !string.IsNullOrEmpty(results.CardNumber))
                 {
-                    // A points value that is missing or does not parse leaves p at -1. The sign-in
-                    // is then treated as failed and the stored user data is cleared.
-                    int p = -1;
+                    // A points value that is missing or does not parse leaves points at -1. The
+                    // sign-in is then treated as failed and the stored user data is cleared.
+                    int points = -1;
                     try
                     {
-                        p = Convert.ToInt32(results.CurrentPoints);
+                        points = Convert.ToInt32(results.CurrentPoints);
                     }
-                    catch { p = -1; }
+                    catch { points = -1; }
 
 
-                    if (p > -1)
+                    if (points > -1)
                     {
 
                         var encryptedCardNumber = StaticUtilities.Encrypt(results.CardNumber);
@@ -830,9 +830,9 @@ namespace TemplateApp
                 validateCardRequest.AlternateId = UserCardNumberUnencrypted;
 
                 List<string> prefixList = new List<string> { };
-                foreach (var i in cardPrefixes)
+                foreach (var prefix in cardPrefixes)
                 {
-                    prefixList.Add(i);
+                    prefixList.Add(prefix);
                 }
                 validateCardRequest.CardNumberPrefixes = prefixList;
             }
