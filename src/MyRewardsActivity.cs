@@ -837,8 +837,7 @@ namespace TemplateApp
                 validateCardRequest.CardNumberPrefixes = prefixList;
             }
 
-            CardMemberUser results = null;
-            results = await SharedClient.ValidatePostGresCredentials(validateCardRequest).ConfigureAwait(false);
+            CardMemberUser results = await SharedClient.ValidatePostGresCredentials(validateCardRequest).ConfigureAwait(false);
 
             // An empty stored level, as written when the server sent none, counts as 0.
             Int32.TryParse(DeviceSpecRepository.ReadDeviceSpecByKeyName("UserCarWashPromoLevel").KeyValue, out int currentPromoLevel);
