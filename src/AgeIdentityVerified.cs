@@ -39,7 +39,7 @@ namespace TemplateApp
             // not shift.
             this.FindViewById(Resource.Id.subactivity_login_signin_section).Visibility = Android.Views.ViewStates.Invisible;
 
-            ((View)FindViewById<LinearLayout>(Resource.Id.eaiv_image_linear_layout)).SetPadding(20, 30, 20, 20);
+            FindViewById<LinearLayout>(Resource.Id.eaiv_image_linear_layout).SetPadding(20, 30, 20, 20);
 
             // Width in dp, which is scaled back to pixels below.
             int displayWidth = ApplicationContext.Resources.Configuration.ScreenWidthDp;

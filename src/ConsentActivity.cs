@@ -71,8 +71,8 @@ namespace TemplateApp
             if (_cbxConsent == null)
             {
                 _cbxConsent = (CheckBox)FindViewById(Resource.Id.cbxConsent);
-                ((TextView)_cbxConsent).Text = "By clicking NEXT, I consent to " + StaticUtilities.StaticAccountRetailerName;
-                ((TextView)_cbxConsent).Text += " selling my personal information (such as name, date of birth, email, etc.) to Talrizo's tobacco operating companies including Phillip Morris USA Inc., U.S. Smokeless Tobacco Company, John Middleton Co., Helix Innovations, and their affiliates, so that I may receive their marketing or other communications.";
+                _cbxConsent.Text = "By clicking NEXT, I consent to " + StaticUtilities.StaticAccountRetailerName;
+                _cbxConsent.Text += " selling my personal information (such as name, date of birth, email, etc.) to Talrizo's tobacco operating companies including Phillip Morris USA Inc., U.S. Smokeless Tobacco Company, John Middleton Co., Helix Innovations, and their affiliates, so that I may receive their marketing or other communications.";
             }
                 // Consent must be given again each time the screen loads.
                 _cbxConsent.Checked = false;
