@@ -459,8 +459,7 @@ namespace TemplateApp
             // 600x200 image on a 1080 px screen gets a height of 200*1.8=360.
             var wScale = this.Resources.DisplayMetrics.WidthPixels / originalWidth;
             var newHeight = originalHeight * wScale;
-            // -1 is MATCH_PARENT for the width.
-            imageBtnTalrizo.LayoutParameters = new ViewGroup.LayoutParams(-1, (int)newHeight);
+            imageBtnTalrizo.LayoutParameters = new ViewGroup.LayoutParams(ViewGroup.LayoutParams.MatchParent, (int)newHeight);
             imageBtnTalrizo.SetOnTouchListener(this);
             // Ids 1 and 2 are what OnTouch switches on, so they must stay unique among views it
             // handles.
@@ -475,7 +474,7 @@ namespace TemplateApp
             originalWidth = (float)drawable.IntrinsicWidth;
             wScale = this.Resources.DisplayMetrics.WidthPixels / originalWidth;
             newHeight = originalHeight * wScale;
-            imageBtnCyrotor.LayoutParameters = new ViewGroup.LayoutParams(-1, (int)newHeight);
+            imageBtnCyrotor.LayoutParameters = new ViewGroup.LayoutParams(ViewGroup.LayoutParams.MatchParent, (int)newHeight);
             imageBtnCyrotor.SetOnTouchListener(this);
             imageBtnCyrotor.Id = 2;
             verticalNavAges.AddView(imageBtnCyrotor);
