@@ -557,7 +557,7 @@ namespace TemplateApp
         /// </summary>
         public bool OnTouch(View v, MotionEvent e)
         {
-            string imgId = "";
+            string vendor = "";
             switch (e.Action)
             {
                 case MotionEventActions.Down:
@@ -576,16 +576,16 @@ namespace TemplateApp
                     {
                         case 1:
                             v.SetBackgroundResource(Resource.Drawable.talrizo_promos_inactive);
-                            imgId = "talrizo";
+                            vendor = "talrizo";
                             break;
                         case 2:
                             v.SetBackgroundResource(Resource.Drawable.cyrotor_promos_inactive);
-                            imgId = "cyrotor";
+                            vendor = "cyrotor";
                             break;
                     }
                     // Runs even for an unknown view id. With an empty vendor nothing matches and
                     // nothing happens.
-                    SubmitUrlClick(imgId);
+                    SubmitUrlClick(vendor);
                     break;
                 case MotionEventActions.Cancel:
                     switch (v.Id)
