@@ -51,9 +51,9 @@ namespace TemplateApp
             if (talrizoOdaRdc.eaiv_enabled_flag == "Y")
             {
                 ImageButton newTobProButton = new ImageButton(this);
-                var drawableResourceName = (int)typeof(Resource.Drawable).GetField("ageverified_inactive").GetValue(null);
-                newTobProButton.SetBackgroundResource(drawableResourceName);
-                Drawable drawableIn = GetDrawable(drawableResourceName);
+                var drawableResourceId = (int)typeof(Resource.Drawable).GetField("ageverified_inactive").GetValue(null);
+                newTobProButton.SetBackgroundResource(drawableResourceId);
+                Drawable drawableIn = GetDrawable(drawableResourceId);
                 //Scaling factor
                 int imgHeight = drawableIn.IntrinsicHeight;
                 float imgWidth = (float)drawableIn.IntrinsicWidth;
@@ -86,9 +86,9 @@ namespace TemplateApp
                         continue;
                     }
                     ImageButton newTobProButton = new ImageButton(this);
-                    var drawableResourceName = (int)typeof(Resource.Drawable).GetField(brand + "_inactive").GetValue(null);
-                    newTobProButton.SetBackgroundResource(drawableResourceName);
-                    Drawable drawableIn = GetDrawable(drawableResourceName);
+                    var drawableResourceId = (int)typeof(Resource.Drawable).GetField(brand + "_inactive").GetValue(null);
+                    newTobProButton.SetBackgroundResource(drawableResourceId);
+                    Drawable drawableIn = GetDrawable(drawableResourceId);
                     //Scaling factor
                     int imgHeight = drawableIn.IntrinsicHeight;
                     float imgWidth = (float)drawableIn.IntrinsicWidth;
