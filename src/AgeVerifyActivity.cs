@@ -567,27 +567,27 @@ namespace TemplateApp
                                 int userCardId = 0;
                                 int userCustomerId = 0;
                                 string memberCardNum = "";
-                                string userLoginEmail = "";
+                                string storedEAIVCardNum = "";
                                 string tobaccoResponses = "";
-                                string userLoginPassword = "";
-                                string emailConfirmationLink = "";
-                                string emailConfirmationExpiration = "";
+                                string storedEAIVId = "";
+                                string storedEAIVCardId = "";
+                                string storedEAIVCustId = "";
                                 TalrizoEAIVCust targetTalrizoEAIVCust = new TalrizoEAIVCust();
                                 // The saved record id, card id, customer id, card number and
                                 // tobacco answers are read from local device storage under these
                                 // keys. The id, card id and customer id are parsed only when a
                                 // record id is present.
-                                DeviceSpecRepository.TryGetDeviceSpecValue("UserEAIVId", out userLoginPassword);
-                                DeviceSpecRepository.TryGetDeviceSpecValue("UserEAIVCardId", out emailConfirmationLink);
-                                DeviceSpecRepository.TryGetDeviceSpecValue("UserEAIVCustId", out emailConfirmationExpiration);
-                                DeviceSpecRepository.TryGetDeviceSpecValue("UserEAIVCardNum", out userLoginEmail);
+                                DeviceSpecRepository.TryGetDeviceSpecValue("UserEAIVId", out storedEAIVId);
+                                DeviceSpecRepository.TryGetDeviceSpecValue("UserEAIVCardId", out storedEAIVCardId);
+                                DeviceSpecRepository.TryGetDeviceSpecValue("UserEAIVCustId", out storedEAIVCustId);
+                                DeviceSpecRepository.TryGetDeviceSpecValue("UserEAIVCardNum", out storedEAIVCardNum);
                                 DeviceSpecRepository.TryGetDeviceSpecValue("UserEAIVTobaccoResponses", out tobaccoResponses);
-                                if (!string.IsNullOrEmpty(userLoginPassword))
+                                if (!string.IsNullOrEmpty(storedEAIVId))
                                 {
-                                    currentEAIVId = Convert.ToInt32(userLoginPassword);
-                                    userCardId = Convert.ToInt32(emailConfirmationLink);
-                                    userCustomerId = Convert.ToInt32(emailConfirmationExpiration);
-                                    memberCardNum = userLoginEmail;
+                                    currentEAIVId = Convert.ToInt32(storedEAIVId);
+                                    userCardId = Convert.ToInt32(storedEAIVCardId);
+                                    userCustomerId = Convert.ToInt32(storedEAIVCustId);
+                                    memberCardNum = storedEAIVCardNum;
                                 }
                                 // For a signed-in member, the login's card and customer ids
                                 // replace the stored ones. Unparsable ids become 0.
@@ -695,23 +695,23 @@ namespace TemplateApp
                                     int userCardId = 0;
                                     int userCustomerId = 0;
                                     string memberCardNum = "";
-                                    string userLoginEmail = "";
+                                    string storedEAIVCardNum = "";
                                     string tobaccoResponses = "";
-                                    string userLoginPassword = "";
-                                    string emailConfirmationLink = "";
-                                    string emailConfirmationExpiration = "";
+                                    string storedEAIVId = "";
+                                    string storedEAIVCardId = "";
+                                    string storedEAIVCustId = "";
                                     TalrizoEAIVCust targetTalrizoEAIVCust = new TalrizoEAIVCust();
-                                    DeviceSpecRepository.TryGetDeviceSpecValue("UserEAIVId", out userLoginPassword);
-                                    DeviceSpecRepository.TryGetDeviceSpecValue("UserEAIVCardId", out emailConfirmationLink);
-                                    DeviceSpecRepository.TryGetDeviceSpecValue("UserEAIVCustId", out emailConfirmationExpiration);
-                                    DeviceSpecRepository.TryGetDeviceSpecValue("UserEAIVCardNum", out userLoginEmail);
+                                    DeviceSpecRepository.TryGetDeviceSpecValue("UserEAIVId", out storedEAIVId);
+                                    DeviceSpecRepository.TryGetDeviceSpecValue("UserEAIVCardId", out storedEAIVCardId);
+                                    DeviceSpecRepository.TryGetDeviceSpecValue("UserEAIVCustId", out storedEAIVCustId);
+                                    DeviceSpecRepository.TryGetDeviceSpecValue("UserEAIVCardNum", out storedEAIVCardNum);
                                     DeviceSpecRepository.TryGetDeviceSpecValue("UserEAIVTobaccoResponses", out tobaccoResponses);
-                                    if (!string.IsNullOrEmpty(userLoginPassword))
+                                    if (!string.IsNullOrEmpty(storedEAIVId))
                                     {
-                                        currentEAIVId = Convert.ToInt32(userLoginPassword);
-                                        userCardId = Convert.ToInt32(emailConfirmationLink);
-                                        userCustomerId = Convert.ToInt32(emailConfirmationExpiration);
-                                        memberCardNum = userLoginEmail;
+                                        currentEAIVId = Convert.ToInt32(storedEAIVId);
+                                        userCardId = Convert.ToInt32(storedEAIVCardId);
+                                        userCustomerId = Convert.ToInt32(storedEAIVCustId);
+                                        memberCardNum = storedEAIVCardNum;
                                     }
                                     if (StaticUtilities.UserSignedIn)
                                     {
@@ -802,23 +802,23 @@ namespace TemplateApp
                                         int userCardId = 0;
                                         int userCustomerId = 0;
                                         string memberCardNum = "";
-                                        string userLoginEmail = "";
+                                        string storedEAIVCardNum = "";
                                         string tobaccoResponses = "";
-                                        string userLoginPassword = "";
-                                        string emailConfirmationLink = "";
-                                        string emailConfirmationExpiration = "";
+                                        string storedEAIVId = "";
+                                        string storedEAIVCardId = "";
+                                        string storedEAIVCustId = "";
                                         TalrizoEAIVCust targetTalrizoEAIVCust = new TalrizoEAIVCust();
-                                        DeviceSpecRepository.TryGetDeviceSpecValue("UserEAIVId", out userLoginPassword);
-                                        DeviceSpecRepository.TryGetDeviceSpecValue("UserEAIVCardId", out emailConfirmationLink);
-                                        DeviceSpecRepository.TryGetDeviceSpecValue("UserEAIVCustId", out emailConfirmationExpiration);
-                                        DeviceSpecRepository.TryGetDeviceSpecValue("UserEAIVCardNum", out userLoginEmail);
+                                        DeviceSpecRepository.TryGetDeviceSpecValue("UserEAIVId", out storedEAIVId);
+                                        DeviceSpecRepository.TryGetDeviceSpecValue("UserEAIVCardId", out storedEAIVCardId);
+                                        DeviceSpecRepository.TryGetDeviceSpecValue("UserEAIVCustId", out storedEAIVCustId);
+                                        DeviceSpecRepository.TryGetDeviceSpecValue("UserEAIVCardNum", out storedEAIVCardNum);
                                         DeviceSpecRepository.TryGetDeviceSpecValue("UserEAIVTobaccoResponses", out tobaccoResponses);
-                                        if (!string.IsNullOrEmpty(userLoginPassword))
+                                        if (!string.IsNullOrEmpty(storedEAIVId))
                                         {
-                                            currentEAIVId = Convert.ToInt32(userLoginPassword);
-                                            userCardId = Convert.ToInt32(emailConfirmationLink);
-                                            userCustomerId = Convert.ToInt32(emailConfirmationExpiration);
-                                            memberCardNum = userLoginEmail;
+                                            currentEAIVId = Convert.ToInt32(storedEAIVId);
+                                            userCardId = Convert.ToInt32(storedEAIVCardId);
+                                            userCustomerId = Convert.ToInt32(storedEAIVCustId);
+                                            memberCardNum = storedEAIVCardNum;
                                         }
                                         if (StaticUtilities.UserSignedIn)
                                         {
@@ -1443,23 +1443,23 @@ namespace TemplateApp
                                 int userCardId = 0;
                                 int userCustomerId = 0;
                                 string memberCardNum = "";
-                                string userLoginEmail = "";
+                                string storedEAIVCardNum = "";
                                 string tobaccoResponses = "";
-                                string userLoginPassword = "";
-                                string emailConfirmationLink = "";
-                                string emailConfirmationExpiration = "";
+                                string storedEAIVId = "";
+                                string storedEAIVCardId = "";
+                                string storedEAIVCustId = "";
                                 TalrizoEAIVCust targetTalrizoEAIVCust = new TalrizoEAIVCust();
-                                DeviceSpecRepository.TryGetDeviceSpecValue("UserEAIVId", out userLoginPassword);
-                                DeviceSpecRepository.TryGetDeviceSpecValue("UserEAIVCardId", out emailConfirmationLink);
-                                DeviceSpecRepository.TryGetDeviceSpecValue("UserEAIVCustId", out emailConfirmationExpiration);
-                                DeviceSpecRepository.TryGetDeviceSpecValue("UserEAIVCardNum", out userLoginEmail);
+                                DeviceSpecRepository.TryGetDeviceSpecValue("UserEAIVId", out storedEAIVId);
+                                DeviceSpecRepository.TryGetDeviceSpecValue("UserEAIVCardId", out storedEAIVCardId);
+                                DeviceSpecRepository.TryGetDeviceSpecValue("UserEAIVCustId", out storedEAIVCustId);
+                                DeviceSpecRepository.TryGetDeviceSpecValue("UserEAIVCardNum", out storedEAIVCardNum);
                                 DeviceSpecRepository.TryGetDeviceSpecValue("UserEAIVTobaccoResponses", out tobaccoResponses);
-                                if (!string.IsNullOrEmpty(userLoginPassword))
+                                if (!string.IsNullOrEmpty(storedEAIVId))
                                 {
-                                    currentEAIVId = Convert.ToInt32(userLoginPassword);
-                                    userCardId = Convert.ToInt32(emailConfirmationLink);
-                                    userCustomerId = Convert.ToInt32(emailConfirmationExpiration);
-                                    memberCardNum = userLoginEmail;
+                                    currentEAIVId = Convert.ToInt32(storedEAIVId);
+                                    userCardId = Convert.ToInt32(storedEAIVCardId);
+                                    userCustomerId = Convert.ToInt32(storedEAIVCustId);
+                                    memberCardNum = storedEAIVCardNum;
                                 }
                                 // Unlike page two, this path does not overwrite ids with the
                                 // login's ids. They come from local storage or the record found
