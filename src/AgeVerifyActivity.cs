@@ -1101,7 +1101,7 @@ namespace TemplateApp
                 {
                     // This flag turns true when any part fails parsing or its range. The 21-year
                     // check runs only when it is still false.
-                    bool validatedInput = false;
+                    bool birthDateInvalid = false;
                     if (!Int32.TryParse(birthDateSplit[1], out birthDay))
                     {
                         if (sbErrorMessage.Length > 0)
@@ -1109,7 +1109,7 @@ namespace TemplateApp
                             sbErrorMessage.Append("\n");
                         }
                         sbErrorMessage.Append("Birth Date has invalid day");
-                        validatedInput = true;
+                        birthDateInvalid = true;
                     }
                     else if (birthDay < 1 || birthDay > 31)
                     {
@@ -1118,7 +1118,7 @@ namespace TemplateApp
                             sbErrorMessage.Append("\n");
                         }
                         sbErrorMessage.Append("Birth Date has invalid day");
-                        validatedInput = true;
+                        birthDateInvalid = true;
                     }
                     if (!Int32.TryParse(birthDateSplit[0], out birthMonth))
                     {
@@ -1127,7 +1127,7 @@ namespace TemplateApp
                             sbErrorMessage.Append("\n");
                         }
                         sbErrorMessage.Append("Birth Date has invalid month");
-                        validatedInput = true;
+                        birthDateInvalid = true;
                     }
                     else if (birthMonth < 1 || birthMonth > 12)
                     {
@@ -1136,7 +1136,7 @@ namespace TemplateApp
                             sbErrorMessage.Append("\n");
                         }
                         sbErrorMessage.Append("Birth Date has invalid month");
-                        validatedInput = true;
+                        birthDateInvalid = true;
                     }
                     if (!Int32.TryParse(birthDateSplit[2], out birthYear))
                     {
@@ -1145,7 +1145,7 @@ namespace TemplateApp
                             sbErrorMessage.Append("\n");
                         }
                         sbErrorMessage.Append("Birth Date has invalid year");
-                        validatedInput = true;
+                        birthDateInvalid = true;
                     }
                     else if (birthYear < 1900 || birthYear > DateTime.Now.Year)
                     {
@@ -1154,18 +1154,18 @@ namespace TemplateApp
                             sbErrorMessage.Append("\n");
                         }
                         sbErrorMessage.Append("Birth Date has invalid year");
-                        validatedInput = true;
+                        birthDateInvalid = true;
                     }
-                    if (!validatedInput && birthDay > DateTime.DaysInMonth(birthYear, birthMonth))
+                    if (!birthDateInvalid && birthDay > DateTime.DaysInMonth(birthYear, birthMonth))
                     {
                         if (sbErrorMessage.Length > 0)
                         {
                             sbErrorMessage.Append("\n");
                         }
                         sbErrorMessage.Append("Birth Date has invalid day");
-                        validatedInput = true;
+                        birthDateInvalid = true;
                     }
-                    if (!validatedInput)
+                    if (!birthDateInvalid)
                     {
                         // A birth date later than exactly 21 years before now is rejected. For
                         // example, if today were day 10 of a month, being born on day 11 of that
@@ -1195,7 +1195,7 @@ namespace TemplateApp
                 }
                 else
                 {
-                    bool validatedInput = false;
+                    bool birthDateInvalid = false;
                     if (!Int32.TryParse(_etBirthDate.Text.Substring(2, 2), out birthDay))
                     {
                         if (sbErrorMessage.Length > 0)
@@ -1203,7 +1203,7 @@ namespace TemplateApp
                             sbErrorMessage.Append("\n");
                         }
                         sbErrorMessage.Append("Date of Birth has invalid day");
-                        validatedInput = true;
+                        birthDateInvalid = true;
                     }
                     else if (birthDay < 1 || birthDay > 31)
                     {
@@ -1212,7 +1212,7 @@ namespace TemplateApp
                             sbErrorMessage.Append("\n");
                         }
                         sbErrorMessage.Append("Date of Birth has invalid day");
-                        validatedInput = true;
+                        birthDateInvalid = true;
                     }
                     if (!Int32.TryParse(_etBirthDate.Text.Substring(0, 2), out birthMonth))
                     {
@@ -1221,7 +1221,7 @@ namespace TemplateApp
                             sbErrorMessage.Append("\n");
                         }
                         sbErrorMessage.Append("Date of Birth has invalid month");
-                        validatedInput = true;
+                        birthDateInvalid = true;
                     }
                     else if (birthMonth < 1 || birthMonth > 12)
                     {
@@ -1230,7 +1230,7 @@ namespace TemplateApp
                             sbErrorMessage.Append("\n");
                         }
                         sbErrorMessage.Append("Date of Birth has invalid month");
-                        validatedInput = true;
+                        birthDateInvalid = true;
                     }
                     if (!Int32.TryParse(_etBirthDate.Text.Substring(4, 4), out birthYear))
                     {
@@ -1239,7 +1239,7 @@ namespace TemplateApp
                             sbErrorMessage.Append("\n");
                         }
                         sbErrorMessage.Append("Date of Birth has invalid year");
-                        validatedInput = true;
+                        birthDateInvalid = true;
                     }
                     else if (birthYear < 1900 || birthYear > DateTime.Now.Year)
                     {
@@ -1248,18 +1248,18 @@ namespace TemplateApp
                             sbErrorMessage.Append("\n");
                         }
                         sbErrorMessage.Append("Date of Birth has invalid year");
-                        validatedInput = true;
+                        birthDateInvalid = true;
                     }
-                    if (!validatedInput && birthDay > DateTime.DaysInMonth(birthYear, birthMonth))
+                    if (!birthDateInvalid && birthDay > DateTime.DaysInMonth(birthYear, birthMonth))
                     {
                         if (sbErrorMessage.Length > 0)
                         {
                             sbErrorMessage.Append("\n");
                         }
                         sbErrorMessage.Append("Date of Birth has invalid day");
-                        validatedInput = true;
+                        birthDateInvalid = true;
                     }
-                    if (!validatedInput)
+                    if (!birthDateInvalid)
                     {
                         DateTime earliestBD = DateTime.Now.AddYears(-21);
                         if (Convert.ToDateTime(birthYear.ToString() + "-" + birthMonth.ToString() + "-" + birthDay.ToString()) > earliestBD)
