@@ -757,10 +757,10 @@ namespace TemplateApp
                     }
                      else if (_quizSubmitResults == "authentication_in_progress")
                      {
+                         string question1Id = "";
                          string question1Text = "";
-                         string question1Text2 = "";
+                         string question2Id = "";
                          string question2Text = "";
-                         string question2Text2 = "";
                          Dictionary<string, string> question1Choices = new Dictionary<string , string>();
                          Dictionary<string, string> question2Choices = new Dictionary<string, string>();
 
@@ -810,8 +810,8 @@ namespace TemplateApp
                          {
                              if (i == 0)
                              {
-                                 question1Text = questions[i].QuestionId;
-                                 question1Text2 = questions[i].Text.Statement;
+                                 question1Id = questions[i].QuestionId;
+                                 question1Text = questions[i].Text.Statement;
                                  foreach (SymeVel.ModelsQuiz.Choice choice in questions[i].Choices)
                                  {
                                      question1Choices.Add(choice.ChoiceId, choice.Text.Statement);
@@ -819,8 +819,8 @@ namespace TemplateApp
                              }
                              if (i == 1)
                              {
-                                 question2Text = questions[i].QuestionId;
-                                 question2Text2 = questions[i].Text.Statement;
+                                 question2Id = questions[i].QuestionId;
+                                 question2Text = questions[i].Text.Statement;
                                  foreach (SymeVel.ModelsQuiz.Choice choice in questions[i].Choices)
                                  {
                                      question2Choices.Add(choice.ChoiceId, choice.Text.Statement);
@@ -829,8 +829,8 @@ namespace TemplateApp
                          }
                          if (!string.IsNullOrEmpty(_questionSetId))
                          {
-                             _question1Id = question1Text;
-                             _question1Text = question1Text2;
+                             _question1Id = question1Id;
+                             _question1Text = question1Text;
                              _question1Answer1Text = question1Choices.ElementAt(0).Value;
                              _question1Answer1Id = question1Choices.ElementAt(0).Key;
                              _question1Answer2Text = question1Choices.ElementAt(1).Value;
@@ -842,10 +842,10 @@ namespace TemplateApp
                              _question1Answer5Text = question1Choices.ElementAt(4).Value;
                              _question1Answer5Id = question1Choices.ElementAt(4).Key;
 
-                             if (!string.IsNullOrEmpty(question2Text))
+                             if (!string.IsNullOrEmpty(question2Id))
                              {
-                                 _question2Id = question2Text;
-                                 _question2Text = question2Text2;
+                                 _question2Id = question2Id;
+                                 _question2Text = question2Text;
                                  _question2Answer1Text = question2Choices.ElementAt(0).Value;
                                  _question2Answer1Id = question2Choices.ElementAt(0).Key;
                                  _question2Answer2Text = question2Choices.ElementAt(1).Value;
