@@ -1170,8 +1170,8 @@ namespace TemplateApp
                         // A birth date later than exactly 21 years before now is rejected. For
                         // example, if today were day 10 of a month, being born on day 11 of that
                         // month 21 years earlier would fail, and day 10 would pass.
-                        DateTime earliestBD = DateTime.Now.AddYears(-21);
-                        if (Convert.ToDateTime(birthYear.ToString() + "-" + birthMonth.ToString() + "-" + birthDay.ToString()) > earliestBD)
+                        DateTime latestBirthDate = DateTime.Now.AddYears(-21);
+                        if (Convert.ToDateTime(birthYear.ToString() + "-" + birthMonth.ToString() + "-" + birthDay.ToString()) > latestBirthDate)
                         {
                             if (sbErrorMessage.Length > 0)
                             {
@@ -1261,8 +1261,8 @@ namespace TemplateApp
                     }
                     if (!birthDateInvalid)
                     {
-                        DateTime earliestBD = DateTime.Now.AddYears(-21);
-                        if (Convert.ToDateTime(birthYear.ToString() + "-" + birthMonth.ToString() + "-" + birthDay.ToString()) > earliestBD)
+                        DateTime latestBirthDate = DateTime.Now.AddYears(-21);
+                        if (Convert.ToDateTime(birthYear.ToString() + "-" + birthMonth.ToString() + "-" + birthDay.ToString()) > latestBirthDate)
                         {
                             if (sbErrorMessage.Length > 0)
                             {
