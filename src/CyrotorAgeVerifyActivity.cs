@@ -491,8 +491,8 @@ namespace TemplateApp
             {
                 try
                 {
-                    var r = new System.Text.RegularExpressions.Regex(@"([a-zA-Z0-9\—\–\-\\_\\.]+)@([a-zA-Z0-9\—\–\-\\_\\.]+)\.([a-zA-Z0-9]+)$");
-                    if (!r.IsMatch(_etEmail.Text.Trim()))
+                    var rgxEmail = new System.Text.RegularExpressions.Regex(@"([a-zA-Z0-9\—\–\-\\_\\.]+)@([a-zA-Z0-9\—\–\-\\_\\.]+)\.([a-zA-Z0-9]+)$");
+                    if (!rgxEmail.IsMatch(_etEmail.Text.Trim()))
                     {
                         if (sb.Length > 0)
                         {
@@ -640,7 +640,7 @@ namespace TemplateApp
                             }
                         }
                     }
-                    catch (Exception o)
+                    catch (Exception)
                     {
                         FailedSubmission();
                     }
