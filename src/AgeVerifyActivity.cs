@@ -1606,44 +1606,44 @@ namespace TemplateApp
                     {
                         returnResponse.DiscoveryPassed = true;
                     }
-                    foreach (TemplateApp.Models.Item pointsItem in instantVerifyResponse.integration_hub_results._5dv3b3g5InstantVerify.InstantVerify.tps_vendor_raw_response.Products[1].Items)
+                    foreach (TemplateApp.Models.Item item in instantVerifyResponse.integration_hub_results._5dv3b3g5InstantVerify.InstantVerify.tps_vendor_raw_response.Products[1].Items)
                     {
                         // Only a status of exactly "pass" counts. Missing items leave their flag
                         // false.
-                        switch (pointsItem.ItemName)
+                        switch (item.ItemName)
                         {
                             case "Age_Verification":
-                                if (pointsItem.ItemStatus == "pass")
+                                if (item.ItemStatus == "pass")
                                 {
                                     ageVerification = true;
                                 }
                                 break;
                             case "IdentityOccupancyVerified":
-                                if (pointsItem.ItemStatus == "pass")
+                                if (item.ItemStatus == "pass")
                                 {
                                     returnResponse.IdentityOccupancyVerified = true;
                                 }
                                 break;
                             case "DOBFullVerified":
-                                if (pointsItem.ItemStatus == "pass")
+                                if (item.ItemStatus == "pass")
                                 {
                                     dobFullVerified = true;
                                 }
                                 break;
                             case "DOBMonthYearVerified":
-                                if (pointsItem.ItemStatus == "pass")
+                                if (item.ItemStatus == "pass")
                                 {
                                     dobMonthYearVerified = true;
                                 }
                                 break;
                             case "DOBYearVerified":
-                                if (pointsItem.ItemStatus == "pass")
+                                if (item.ItemStatus == "pass")
                                 {
                                     dobYearVerified = true;
                                 }
                                 break;
                             case "LexIDDeathMatch":
-                                if (pointsItem.ItemStatus == "pass")
+                                if (item.ItemStatus == "pass")
                                 {
                                     lexIdDeathCheck = true;
                                 }
@@ -1665,42 +1665,42 @@ namespace TemplateApp
                     {
                         returnResponse.DiscoveryPassed = true;
                     }
-                    foreach (TemplateApp.Models.Item pointsItem in instantVerifyResponse.integration_hub_results._6x1vt4mkInstantVerify.InstantVerify.tps_vendor_raw_response.Products[1].Items)
+                    foreach (TemplateApp.Models.Item item in instantVerifyResponse.integration_hub_results._6x1vt4mkInstantVerify.InstantVerify.tps_vendor_raw_response.Products[1].Items)
                     {
-                        switch (pointsItem.ItemName)
+                        switch (item.ItemName)
                         {
                             case "Age_Verification":
-                                if (pointsItem.ItemStatus == "pass")
+                                if (item.ItemStatus == "pass")
                                 {
                                     ageVerification = true;
                                 }
                                 break;
                             case "IdentityOccupancyVerified":
-                                if (pointsItem.ItemStatus == "pass")
+                                if (item.ItemStatus == "pass")
                                 {
                                     returnResponse.IdentityOccupancyVerified = true;
                                 }
                                 break;
                             case "DOBFullVerified":
-                                if (pointsItem.ItemStatus == "pass")
+                                if (item.ItemStatus == "pass")
                                 {
                                     dobFullVerified = true;
                                 }
                                 break;
                             case "DOBMonthYearVerified":
-                                if (pointsItem.ItemStatus == "pass")
+                                if (item.ItemStatus == "pass")
                                 {
                                     dobMonthYearVerified = true;
                                 }
                                 break;
                             case "DOBYearVerified":
-                                if (pointsItem.ItemStatus == "pass")
+                                if (item.ItemStatus == "pass")
                                 {
                                     dobYearVerified = true;
                                 }
                                 break;
                             case "LexIDDeathMatch":
-                                if (pointsItem.ItemStatus == "pass")
+                                if (item.ItemStatus == "pass")
                                 {
                                     lexIdDeathCheck = true;
                                 }
@@ -1748,48 +1748,48 @@ namespace TemplateApp
                     {
                         returnResponse.DiscoveryPassed = true;
                     }
-                    foreach (TemplateApp.Models.Item pointsItem in instantVerifyResponse.integration_hub_results._5dv3b3g5InstantVerifySSN4.InstantID.tps_vendor_raw_response.Products[1].Items)
+                    foreach (TemplateApp.Models.Item item in instantVerifyResponse.integration_hub_results._5dv3b3g5InstantVerifySSN4.InstantID.tps_vendor_raw_response.Products[1].Items)
                     {
-                        switch (pointsItem.ItemName)
+                        switch (item.ItemName)
                         {
                             case "Age_Verification":
-                                if (pointsItem.ItemStatus == "pass")
+                                if (item.ItemStatus == "pass")
                                 {
                                     ageVerification = true;
                                 }
                                 break;
                             case "IdentityOccupancyVerified":
-                                if (pointsItem.ItemStatus == "pass")
+                                if (item.ItemStatus == "pass")
                                 {
                                     returnResponse.IdentityOccupancyVerified = true;
                                 }
                                 break;
                             case "DOBFullVerified":
-                                if (pointsItem.ItemStatus == "pass")
+                                if (item.ItemStatus == "pass")
                                 {
                                     dobFullVerified = true;
                                 }
                                 break;
                             case "DOBMonthYearVerified":
-                                if (pointsItem.ItemStatus == "pass")
+                                if (item.ItemStatus == "pass")
                                 {
                                     dobMonthYearVerified = true;
                                 }
                                 break;
                             case "DOBYearVerified":
-                                if (pointsItem.ItemStatus == "pass")
+                                if (item.ItemStatus == "pass")
                                 {
                                     dobYearVerified = true;
                                 }
                                 break;
                             case "LexIDDeathMatch":
-                                if (pointsItem.ItemStatus == "pass")
+                                if (item.ItemStatus == "pass")
                                 {
                                     lexIdDeathCheck = true;
                                 }
                                 break;
                             case "Ssn4FullNameMatch":
-                                if (pointsItem.ItemStatus == "pass")
+                                if (item.ItemStatus == "pass")
                                 {
                                     returnResponse.Ssn4FullNameMatch = true;
                                 }
@@ -1811,48 +1811,48 @@ namespace TemplateApp
                     {
                         returnResponse.DiscoveryPassed = true;
                     }
-                    foreach (TemplateApp.Models.Item pointsItem in instantVerifyResponse.integration_hub_results._6x1vt4mkInstantVerifySSN4.InstantID.tps_vendor_raw_response.Products[1].Items)
+                    foreach (TemplateApp.Models.Item item in instantVerifyResponse.integration_hub_results._6x1vt4mkInstantVerifySSN4.InstantID.tps_vendor_raw_response.Products[1].Items)
                     {
-                        switch (pointsItem.ItemName)
+                        switch (item.ItemName)
                         {
                             case "Age_Verification":
-                                if (pointsItem.ItemStatus == "pass")
+                                if (item.ItemStatus == "pass")
                                 {
                                     ageVerification = true;
                                 }
                                 break;
                             case "IdentityOccupancyVerified":
-                                if (pointsItem.ItemStatus == "pass")
+                                if (item.ItemStatus == "pass")
                                 {
                                     returnResponse.IdentityOccupancyVerified = true;
                                 }
                                 break;
                             case "DOBFullVerified":
-                                if (pointsItem.ItemStatus == "pass")
+                                if (item.ItemStatus == "pass")
                                 {
                                     dobFullVerified = true;
                                 }
                                 break;
                             case "DOBMonthYearVerified":
-                                if (pointsItem.ItemStatus == "pass")
+                                if (item.ItemStatus == "pass")
                                 {
                                     dobMonthYearVerified = true;
                                 }
                                 break;
                             case "DOBYearVerified":
-                                if (pointsItem.ItemStatus == "pass")
+                                if (item.ItemStatus == "pass")
                                 {
                                     dobYearVerified = true;
                                 }
                                 break;
                             case "LexIDDeathMatch":
-                                if (pointsItem.ItemStatus == "pass")
+                                if (item.ItemStatus == "pass")
                                 {
                                     lexIdDeathCheck = true;
                                 }
                                 break;
                             case "Ssn4FullNameMatch":
-                                if (pointsItem.ItemStatus == "pass")
+                                if (item.ItemStatus == "pass")
                                 {
                                     returnResponse.Ssn4FullNameMatch = true;
                                 }
