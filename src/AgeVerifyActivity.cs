@@ -502,12 +502,10 @@ namespace TemplateApp
             // Validation failures re-enable submit and show all messages together, one per line.
             if (sbErrorMessage.Length > 0)
             {
-                Button btnAgeVerifySubmit = FindViewById<Button>(Resource.Id.btnAgeVerifyTwoSubmit);
-                btnAgeVerifySubmit.Clickable = true;
-                btnAgeVerifySubmit.Invalidate();
-                TextView tvAgeVerifyTwoErrorMessage2 = FindViewById<TextView>(Resource.Id.tvAgeVerifyTwoErrorMessage);
-                tvAgeVerifyTwoErrorMessage2.Text = sbErrorMessage.ToString();
-                tvAgeVerifyTwoErrorMessage2.Visibility = ViewStates.Visible;
+                btnAgeVerifyTwoSubmit.Clickable = true;
+                btnAgeVerifyTwoSubmit.Invalidate();
+                tvAgeVerifyTwoErrorMessage.Text = sbErrorMessage.ToString();
+                tvAgeVerifyTwoErrorMessage.Visibility = ViewStates.Visible;
                 tvAgeVerifyTwoProcessing.Visibility = ViewStates.Gone;
             }
             else
