@@ -251,12 +251,12 @@ namespace TemplateApp
             this.FindViewById<TextView>(Resource.Id.error_text).Visibility = ViewStates.Gone;
             this.FindViewById<TextView>(Resource.Id.wait_text).Visibility = ViewStates.Visible;
             StringBuilder errBuilder = new StringBuilder();
-            bool offerChecked = false;
+            bool isValid = false;
             // At least one product offer is required. The parent Tobacco box on its own does not
             // count.
             if (_cbxCigarettes.Checked || _cbxCigars.Checked || _cbxDip.Checked || _cbxSnus.Checked || _cbxOral.Checked)
             {
-                offerChecked = true;
+                isValid = true;
             }
             else
             {
@@ -271,11 +271,11 @@ namespace TemplateApp
                     errBuilder.Append("\n");
                 }
                 errBuilder.Append("Please check consent box");
-                offerChecked = false;
+                isValid = false;
             }
             // Validation failed, so the button is enabled again and the wait text is swapped for
             // the errors.
-            if (offerChecked == false)
+            if (isValid == false)
             {
                 _btnSubmit.Enabled = true;
                 _btnSubmit.Clickable = true;
