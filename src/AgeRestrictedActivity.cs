@@ -68,13 +68,13 @@ namespace TemplateApp
             {
                 if (talrizoOdaRdc.eaiv_enabled_flag == "N")
                 {
-                    TextView emptyButton = new TextView(this);
-                    emptyButton.SetTextSize(ComplexUnitType.Dip, (float)(emptyButton.TextSize * 1.7 * LoadedData.ScaleAdjustmentRatio / Android.App.Application.Context.Resources.DisplayMetrics.Density));
-                    emptyButton.LayoutParameters = new ViewGroup.LayoutParams(ViewGroup.LayoutParams.MatchParent, (int)(Android.App.Application.Context.Resources.Configuration.ScreenHeightDp/2 * Android.App.Application.Context.Resources.DisplayMetrics.Density));
-                    emptyButton.Gravity = GravityFlags.AxisSpecified | GravityFlags.Bottom;
-                    emptyButton.SetTextColor(LoadedData.TextColorOverBackground);
-                    emptyButton.Text = "no promotions available";
-                    brandButtonLayout.AddView(emptyButton);
+                    TextView noPromotionsTextView = new TextView(this);
+                    noPromotionsTextView.SetTextSize(ComplexUnitType.Dip, (float)(noPromotionsTextView.TextSize * 1.7 * LoadedData.ScaleAdjustmentRatio / Android.App.Application.Context.Resources.DisplayMetrics.Density));
+                    noPromotionsTextView.LayoutParameters = new ViewGroup.LayoutParams(ViewGroup.LayoutParams.MatchParent, (int)(Android.App.Application.Context.Resources.Configuration.ScreenHeightDp/2 * Android.App.Application.Context.Resources.DisplayMetrics.Density));
+                    noPromotionsTextView.Gravity = GravityFlags.AxisSpecified | GravityFlags.Bottom;
+                    noPromotionsTextView.SetTextColor(LoadedData.TextColorOverBackground);
+                    noPromotionsTextView.Text = "no promotions available";
+                    brandButtonLayout.AddView(noPromotionsTextView);
                 }
             }
             else

@@ -284,8 +284,8 @@ namespace TemplateApp
             llSsn4Box.Visibility = ViewStates.Gone;
             LinearLayout llAgeVerifyAddress1ManualEntryBox = FindViewById<LinearLayout>(Resource.Id.liAgeVerifyAddress1ManualEntryBox);
             llAgeVerifyAddress1ManualEntryBox.Visibility = ViewStates.Gone;
-            EditText tvSsn4Entry = FindViewById<EditText>(Resource.Id.etAgeVerifySsn4);
-            tvSsn4Entry.Text = "";
+            EditText etAgeVerifySsn4 = FindViewById<EditText>(Resource.Id.etAgeVerifySsn4);
+            etAgeVerifySsn4.Text = "";
             EditText etAgeVerifyAddress1 = FindViewById<EditText>(Resource.Id.etAgeVerifyAddress1);
             etAgeVerifyAddress1.Text = "";
             EditText etAgeVerifyAddress1City = FindViewById<EditText>(Resource.Id.etAgeVerifyAddress1City);
