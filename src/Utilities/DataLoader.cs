@@ -389,7 +389,7 @@ namespace TemplateApp.Utilities
 
         public static void LoadScreenSizeData()
         {
-            // Density is the pixel-per-dp factor, not a width. With 411 dp and density 2.6, the
+            // Density is the pixel-per-dp factor. With 411 dp and density 2.6, the
             // point text is 411 × 0.09 × 2.6 ≈ 96.2 px, the moon text is ≈ 64.1 px and the ratio
             // is 1.0.
             var density = Application.Context.Resources.DisplayMetrics.Density;  //density = 2.6
